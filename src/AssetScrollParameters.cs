@@ -1,0 +1,19 @@
+using UnityEngine;
+using ExtensionMethods;
+
+[System.Serializable]
+[ExecuteInEditMode]
+public class AssetScrollParameters : SingletonParam<AssetScrollParameters> {
+	[SerializeField]
+	private float m_Height = 135f;
+	public float height {
+		get { return m_Height ;}
+		set { m_Height = value; }
+	}
+	
+	public Color quizObjTabColor;
+	public Sprite[] cornerIcons;
+
+	public Color iconColorStandard;
+	public Color iconColorQuiz;
+}
