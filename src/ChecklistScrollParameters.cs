@@ -11,7 +11,7 @@ public class ChecklistScrollParameters : SingletonParam<ChecklistScrollParameter
 	/// </summary>
 	public GameObject GetLinkObject(Transform obj)
 	{
-		var trans = Instantiate(SingletonParam<ChecklistScrollParameters>.instance.m_LinkPrefab).transform;
+		var trans = Object.Instantiate(SingletonParam<ChecklistScrollParameters>.instance.m_LinkPrefab).transform;
 		trans.SetParent(obj, false);
 		trans.SetAsLastSibling();
 		return trans.gameObject;

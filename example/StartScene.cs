@@ -1,0 +1,179 @@
+using System;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+/// <summary>
+/// The host's part of the start: the first scene as Unity would load it, the main level (2) and a
+/// small placeholder for the full_body anatomy scene.
+/// </summary>
+public static class StartScene
+{
+    public const string appVersion = "1.0.0";
+
+    public static GameObject Make(string name, Transform parent, params Type[] components)
+    {
+        GameObject g = new GameObject(name, components);
+        if (parent != null)
+        {
+            g.transform.SetParent(parent, false);
+        }
+        return g;
+    }
+
+    public static T Add<T>(GameObject g, params (string field, object value)[] fields) where T : Component
+    {
+        T c = g.GetComponent<T>() ?? g.AddComponent<T>();
+        foreach (var (field, value) in fields)
+        {
+            EngineHost.Set(c, field, value);
+        }
+        return c;
+    }
+
+    public static Text MakeText(string name, Transform parent, string text = "")
+    {
+        Text t = Make(name, parent, typeof(RectTransform)).AddComponent<Text>();
+        t.text = text;
+        return t;
+    }
+
+    public static Button MakeButton(string name, Transform parent, string label = "")
+    {
+        GameObject g = Make(name, parent, typeof(RectTransform));
+        Image image = g.AddComponent<Image>();
+        Button b = g.AddComponent<Button>();
+        b.targetGraphic = image;
+        MakeText("Text", g.transform, label);
+        return b;
+    }
+
+    public static InputField MakeInputField(string name, Transform parent)
+    {
+        GameObject g = Make(name, parent, typeof(RectTransform));
+        g.AddComponent<Image>();
+        InputField input = g.AddComponent<InputField>();
+        input.textComponent = MakeText("Text", g.transform);
+        input.placeholder = MakeText("Placeholder", g.transform);
+        return input;
+    }
+
+    /// <summary>
+    /// Sets the screen, the level loaders and the first scene, as the player does at launch.
+    /// </summary>
+    public static void Launch(string persistentDataPath)
+    {
+        EngineHost.Reset(persistentDataPath);
+        EngineHost.SetScreen(2048, 1536, 264);
+        // UIAnimator hides its panels in Awake, so the scripts on them wake first.
+        EngineHost.SetExecutionOrder(typeof(UIAnimator), 100);
+        EngineHost.RegisterLevel(2, () => Make("Occlusion Area", null));
+        EngineHost.RegisterLevel("full_body", BuildAnatomy);
+        EngineHost.LoadScene(BuildFirstScene);
+    }
+
+    public static void BuildFirstScene()
+    {
+        Make("GUI Camera", null, typeof(Camera));
+        GameObject mainCamera = Make("Main Camera", null, typeof(Camera), typeof(AudioSource));
+        mainCamera.tag = "MainCamera";
+        mainCamera.transform.position = new Vector3(0, 5, -17);
+        Make("Light", mainCamera.transform, typeof(Light));
+
+        GameObject analytics = Make("Analytics", null);
+        Add<GoogleUniversalAnalytics.Analytics>(analytics).appVersion = appVersion;
+        analytics.AddComponent<AnalyticsWrapper>();
+
+        BuildGUI();
+
+        GameObject body = Make("Body", null);
+        Transform anatomy = Make("Anatomy", body.transform).transform;
+        Add<Main_VB>(body, ("FPSScript", body.AddComponent<FPSCounter>()));
+        Add<SystemLoader>(body, ("m_AnatomyContainer", anatomy));
+        body.AddComponent<CameraFunctions>();
+        body.AddComponent<ObjectInspectionCamera>();
+        body.AddComponent<KeyboardMouseFunctions>();
+        body.AddComponent<MobileControlFunctions>();
+        body.AddComponent<TimelineManagerFunctions>();
+        body.AddComponent<SelectionFunctions>();
+        body.AddComponent<NotecardManager>();
+
+        GameObject loading = Make("Loading", null, typeof(RectTransform), typeof(Canvas));
+        RawImage logo = Make("Logo", loading.transform, typeof(RectTransform)).AddComponent<RawImage>();
+        logo.rectTransform.sizeDelta = new Vector2(1200, 300);
+        RectTransform face = Make("Face", loading.transform, typeof(RectTransform)).transform as RectTransform;
+        face.sizeDelta = new Vector2(600, 600);
+        Add<LoadingManager>(loading, ("logo", logo), ("face", face), ("versionText", MakeText("Version", loading.transform)));
+    }
+
+    public static GameObject BuildGUI()
+    {
+        GameObject gui = Make("GUI", null, typeof(RectTransform), typeof(Canvas));
+        gui.AddComponent<ScaleFactor>();
+        gui.AddComponent<GUIMisc>();
+        gui.AddComponent<Animation>().clip = new AnimationClip();
+        gui.AddComponent<UIAnimator>();
+
+        GameObject dialog = Make("Dialog", gui.transform, typeof(RectTransform));
+        GameObject panel = Make("Panel", dialog.transform, typeof(RectTransform));
+        Button buttonPrefab = MakeButton("DialogButton", EngineHost.Prefab("Prefabs", true).transform);
+        InputField input = MakeInputField("Input", panel.transform);
+        Add<DialogManager>(dialog, ("panel", panel), ("titleText", MakeText("Title", panel.transform)), ("messageText", MakeText("Message", panel.transform)),
+            ("inputField", input), ("placeholderText", input.placeholder as Text), ("buttonContainer", Make("Buttons", panel.transform, typeof(RectTransform)).transform),
+            ("buttonPrefab", buttonPrefab));
+
+        GameObject onboarding = Make("Onboarding", gui.transform, typeof(RectTransform));
+        GameObject[] pages = { Make("Page 1", onboarding.transform, typeof(RectTransform)), Make("Page 2", onboarding.transform, typeof(RectTransform)) };
+        Add<OnboardingScreen>(onboarding, ("pages", pages));
+        onboarding.SetActive(false);
+        EngineHost.Set(gui.GetComponent<GUIMisc>(), "m_Onboarding", onboarding.GetComponent<OnboardingScreen>());
+        return gui;
+    }
+
+    /// <summary>
+    /// The full_body placeholder: body systems with a few parts each, named Name#kind~ID.
+    /// </summary>
+    public static void BuildAnatomy()
+    {
+        Transform component = Make("component", null).transform;
+        Transform skeletal = Group("Skeletal System#dummy~000100", component);
+        Part("Skull#bone~000101", skeletal, "bone", new Vector3(0, 8.5f, 0), new Vector3(1.2f, 1.4f, 1.3f));
+        Part("Femur left#bone~000102", skeletal, "bone", new Vector3(0.5f, 3.5f, 0), new Vector3(0.3f, 2.5f, 0.3f));
+        Part("Femur right#bone~000103", skeletal, "bone", new Vector3(-0.5f, 3.5f, 0), new Vector3(0.3f, 2.5f, 0.3f));
+        Transform hand = Group("Hand#dummy~000110", skeletal);
+        Part("^Carpals#bone~000111", hand, "bone", new Vector3(1.6f, 4.6f, 0), new Vector3(0.3f, 0.2f, 0.2f));
+        Part("^Phalanges#bone~000112", hand, "bone", new Vector3(1.6f, 4.3f, 0), new Vector3(0.3f, 0.3f, 0.1f));
+        Transform muscular = Group("Muscular System#dummy~000200", component);
+        Part("Biceps brachii left#muscle~000201", muscular, "muscle", new Vector3(1.2f, 6.2f, 0.1f), new Vector3(0.3f, 1f, 0.3f));
+        Part("Biceps brachii right#muscle~000202", muscular, "muscle", new Vector3(-1.2f, 6.2f, 0.1f), new Vector3(0.3f, 1f, 0.3f));
+        Part("Deltoid#muscle~000203", muscular, "muscle", new Vector3(1f, 7.1f, 0), new Vector3(0.5f, 0.5f, 0.5f));
+        Part("Deltoid#muscle copy~000205", muscular, "muscle", new Vector3(1f, 7.1f, 0), new Vector3(0.5f, 0.5f, 0.5f));
+        Transform circulatory = Group("Circulatory (Cardiovascular) System#dummy~000001", component);
+        Part("Heart#organ~000002", circulatory, "organ", new Vector3(0.2f, 6.3f, 0.2f), new Vector3(0.6f, 0.7f, 0.5f));
+        Part("Aorta#vessel~000003", circulatory, "vessel", new Vector3(0.1f, 6.8f, 0.1f), new Vector3(0.2f, 0.6f, 0.2f));
+        Transform reproductive = Group("Reproductive System#dummy~000300", component);
+        Part("Uterus#organ~000301", reproductive, "organ", new Vector3(0, 4.8f, 0.1f), new Vector3(0.4f, 0.4f, 0.3f));
+        Part("Prostate#organ~000302", reproductive, "organ", new Vector3(0, 4.6f, 0.1f), new Vector3(0.2f, 0.2f, 0.2f));
+    }
+
+    public static Transform Group(string name, Transform parent)
+    {
+        return Make(name, parent).transform;
+    }
+
+    public static Renderer Part(string name, Transform parent, string material, Vector3 center, Vector3 size)
+    {
+        Renderer r = Make(name, parent).AddComponent<Renderer>();
+        r.transform.position = center;
+        EngineHost.Set(r, "m_LocalBounds", new Bounds(Vector3.zero, size));
+        r.sharedMaterials = new[] { NewMaterial(material) };
+        return r;
+    }
+
+    static Material NewMaterial(string name)
+    {
+        Material m = new Material(Shader.Find("Legacy Shaders/Diffuse")) { name = name };
+        m.color = new Color(0.9f, 0.8f, 0.7f, 1f);
+        return m;
+    }
+}

@@ -1,0 +1,40 @@
+// Stand-in for the Unity engine: UnityEvent and UnityAction. Listeners are called in the order they
+// were added; Invoke works on a snapshot, so listeners may add or remove listeners while it runs.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    [Serializable]
+    public abstract class UnityEventBase
+    {
+        [NonSerialized] internal readonly List<Delegate> listeners = new List<Delegate>();
+
+        public void RemoveAllListeners() { listeners.Clear(); }
+
+        protected void Add(Delegate d) { if (d != null) listeners.Add(d); }
+
+        protected void Remove(Delegate d) { listeners.Remove(d); }
+
+        protected Delegate[] Snapshot() { return listeners.ToArray(); }
+    }
+
+    [Serializable]
+    public class UnityEvent : UnityEventBase
+    {
+        public void AddListener(UnityAction call) { Add(call); }
+        public void RemoveListener(UnityAction call) { Remove(call); }
+        public void Invoke() { foreach (Delegate d in Snapshot()) ((UnityAction)d)(); }
+    }
+
+    [Serializable]
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0> call) { Add(call); }
+        public void RemoveListener(UnityAction<T0> call) { Remove(call); }
+        public void Invoke(T0 arg0) { foreach (Delegate d in Snapshot()) ((UnityAction<T0>)d)(arg0); }
+    }
+}

@@ -1,0 +1,29 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts the app in the engine stand-in for a test, with its own empty data folder.
+/// </summary>
+public static class TestApp
+{
+    public static string NewDataPath()
+    {
+        string path = Path.Combine(Path.GetTempPath(), "anatomy-tests", Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(path);
+        return path;
+    }
+
+    /// <summary>
+    /// Launches as the example does and runs frames until the anatomy has loaded.
+    /// </summary>
+    public static void Start(string dataPath = null)
+    {
+        StartScene.Launch(dataPath ?? NewDataPath());
+        Assert.True(EngineHost.RunUntil(() => SystemLoader.instance != null && SystemLoader.instance.isLoadComplete));
+        EngineHost.Step(2);
+    }
+}
