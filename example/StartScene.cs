@@ -5,10 +5,18 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The host's part of the start: the first scene as Unity would load it, the main level (2) and a
-/// small placeholder for the full_body anatomy scene.
+/// small placeholder for the full_body anatomy scene. The GUI's screens are built in the other
+/// StartScene files.
 /// </summary>
-public static class StartScene
+public static partial class StartScene
 {
+    static partial void BuildHome(Transform gui);
+    static partial void BuildViewer(Transform gui);
+    static partial void BuildQuiz(Transform gui);
+    static partial void BuildChecklist(Transform gui);
+    static partial void BuildNotes(Transform gui);
+    static partial void BuildModelTools(Transform gui, GameObject body);
+
     public const string appVersion = "1.0.0";
 
     public static GameObject Make(string name, Transform parent, params Type[] components)
@@ -97,6 +105,7 @@ public static class StartScene
         body.AddComponent<TimelineManagerFunctions>();
         body.AddComponent<SelectionFunctions>();
         body.AddComponent<NotecardManager>();
+        BuildModelTools(GameObject.Find("GUI").transform, body);
 
         GameObject loading = Make("Loading", null, typeof(RectTransform), typeof(Canvas));
         RawImage logo = Make("Logo", loading.transform, typeof(RectTransform)).AddComponent<RawImage>();
@@ -127,6 +136,12 @@ public static class StartScene
         Add<OnboardingScreen>(onboarding, ("pages", pages));
         onboarding.SetActive(false);
         EngineHost.Set(gui.GetComponent<GUIMisc>(), "m_Onboarding", onboarding.GetComponent<OnboardingScreen>());
+
+        BuildHome(gui.transform);
+        BuildViewer(gui.transform);
+        BuildQuiz(gui.transform);
+        BuildChecklist(gui.transform);
+        BuildNotes(gui.transform);
         return gui;
     }
 

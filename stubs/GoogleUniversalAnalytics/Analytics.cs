@@ -58,6 +58,12 @@ namespace GoogleUniversalAnalytics
 
         public string appVersion = string.Empty;
 
-        void Awake() { Instance = this; }
+        // The plugin keeps the device's client id in PlayerPrefs, where the app reads it back.
+        void Awake()
+        {
+            Instance = this;
+            if (!PlayerPrefs.HasKey("GoogleUniversalAnalytics_clientID"))
+                PlayerPrefs.SetString("GoogleUniversalAnalytics_clientID", System.Guid.NewGuid().ToString());
+        }
     }
 }

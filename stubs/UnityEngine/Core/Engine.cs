@@ -284,7 +284,12 @@ namespace UnityEngine
                 if (b.enabled && awoken.Contains(b)) Call(b, "FixedUpdate");
             Resume(co => co.waitingOn is WaitForFixedUpdate);
             foreach (Behaviour b in SceneBehaviours().ToArray())
-                if (b.enabled && awoken.Contains(b) && !b.destroyed && started.Add(b)) Call(b, "Start");
+                if (b.enabled && awoken.Contains(b) && !b.destroyed && started.Add(b))
+                {
+                    // Unity tells each script the application is not paused as it starts.
+                    Call(b, "OnApplicationPause", false);
+                    if (!b.destroyed) Call(b, "Start");
+                }
             foreach (Behaviour b in SceneBehaviours().ToArray())
                 if (b.enabled && started.Contains(b) && !b.destroyed) Call(b, "Update");
             Resume(co => co.frame < Time.frameCount && (co.waitingOn == null || (co.waitingOn is AsyncOperation op && op.isDone) || !(co.waitingOn is YieldInstruction)));
