@@ -1,15 +1,27 @@
 using UnityEngine.UI;
 
 /// <summary>
-/// A pooled row of a LargeListScrollRect.
+/// A pooled row of a LargeListScrollRect; as it is, a header row that shows the value's name.
 /// </summary>
-public abstract class LargeListScrollRectElement : ScrollRectElement
+public class LargeListScrollRectElement : ScrollRectElement
 {
-    public abstract void ResetWithContent(AssetList.AssetListObject obj, bool justText, bool useAsync = false);
+    public virtual void ResetWithContent(AssetList.AssetListObject obj, bool justText, bool useAsync = false)
+    {
+        text = obj.name;
+    }
 
-    public virtual void Deactivate() { }
+    /// <summary>
+    /// Blanks the row while it stands for no value; it keeps its place in the layout.
+    /// </summary>
+    public virtual void Deactivate()
+    {
+        target.enabled = false;
+    }
 
-    public virtual void Activate() { }
+    public virtual void Activate()
+    {
+        target.enabled = true;
+    }
 }
 
 /// <summary>
