@@ -474,7 +474,7 @@ public class AssetViewerManager : MonoBehaviourSingleton<AssetViewerManager> {
         if(!state) return;
         DialogManager.MultiButtonDialog("contact_us_hdr", "contact_us_msg", new[]{ "email_us_btn", "rate_us_btn", "cancel" }, delegate(string result) {
             if(result == Localizer.Get("email_us_btn")) EmailAndScreenshotFunctions.ShowEmailComposer("A message from an Anatomy & Physiology " + (DeviceManager.isPhoneVersion? "Android phone" : "Android tablet") + " user", "support@vendor.example", "", false, false);
-            else DialogManager.OpenAppStoreReviewPage();
+            else if(result == Localizer.Get("rate_us_btn")) DialogManager.OpenAppStoreReviewPage();
             contactButton.isOn = false;
         }, delegate {
             contactButton.isOn = false;

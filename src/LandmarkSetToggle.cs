@@ -3,20 +3,16 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Runs callback when the link toggle it sits on turns on.
+/// Sits on a subview's link toggle and runs callback (the subview's onSelect) when it turns on.
 /// </summary>
 public class LandmarkSetToggle : MonoBehaviour
 {
     public Action callback;
 
-    void Start()
+    void Awake()
     {
-        GetComponent<ToggleBase>().onValueChanged.AddListener(isOn =>
-        {
-            if (isOn && callback != null)
-            {
-                callback();
-            }
+        GetComponent<ToggleBase>().onValueChanged.AddListener(delegate(bool isOn) {
+            if (isOn && callback != null) callback();
         });
     }
 }

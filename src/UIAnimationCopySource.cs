@@ -2,14 +2,50 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Moves the asset viewer between its content panels. TODO(asset viewer issue).
+/// Moves the asset viewer between its content panels: the children of this object that are
+/// UIAnimator panels, one per chapter kind (the chapters' animTargets). The active one shows the
+/// open chapter.
 /// </summary>
 public class UIAnimationCopySource : MonoBehaviour
 {
-    public void AnimateFromActiveChildTo(string key) { }
+    private UIAnimation activeChild
+    {
+        get
+        {
+            foreach (Transform child in transform)
+            {
+                UIAnimation panel = child.GetComponent<UIAnimation>();
+                if (panel != null && child.gameObject.activeSelf)
+                {
+                    return panel;
+                }
+            }
+            return null;
+        }
+    }
 
+    /// <summary>
+    /// Animates the open panel out and the panel with the given key in.
+    /// </summary>
+    public void AnimateFromActiveChildTo(string key)
+    {
+        MonoBehaviourSingleton<UIAnimator>.instance.AnimateTransition(activeChild, key);
+    }
+
+    /// <summary>
+    /// Replaces the open chapter with next: the viewer is emptied (with the loaded models when
+    /// unloadModels is set), next is loaded, and the panels swap when next shows in another one.
+    /// </summary>
     public IEnumerator AnimateBetweenChildren(AssetList.Chapter next, bool unloadModels)
     {
-        yield return next.Execute(null);
+        UIAnimation from = activeChild;
+        GetComponent<AssetViewerManager>().Unload(unloadModels);
+        yield return StartCoroutine(next.Execute(null));
+
+        UIAnimation to = MonoBehaviourSingleton<UIAnimator>.instance.GetAnimation<UIAnimation>(next.animTarget);
+        if (to != from)
+        {
+            MonoBehaviourSingleton<UIAnimator>.instance.AnimateTransition(from, to);
+        }
     }
 }

@@ -16,6 +16,9 @@ public class FingerGestures : MonoBehaviour
     public static event DragBeginEventHandler OnDragBegin;
     public static event DragEndEventHandler OnDragEnd;
 
+    // A fresh start of the player: no script is listening yet.
+    internal static void Reset() { OnSwipe = null; OnDragBegin = null; OnDragEnd = null; }
+
     public float dragThreshold = 5f;
     public float minSwipeDistance = 50f;
 

@@ -1,0 +1,306 @@
+using System.IO;
+using System.Linq;
+using AssetList;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class ViewerTests
+{
+    static AssetViewerManager viewer { get { return AssetViewerManager.instance; } }
+
+    static T Field<T>(string name) { return (T)EngineHost.Get(viewer, name); }
+
+    static string title { get { return Field<Text>("title").text; } }
+
+    static string description { get { return Field<Text>("content").text; } }
+
+    static string selected { get { return SelectionFunctions.instance.lastSelectedObject.name; } }
+
+    static int Mask(string layer) { return 1 << LayerMask.NameToLayer(layer) | 1; }
+
+    /// <summary>
+    /// Whether the object at the path shows (GameObject.Find finds active objects only).
+    /// </summary>
+    static bool Shown(string path) { return GameObject.Find(path) != null; }
+
+    static void Settle()
+    {
+        EngineHost.Step(3);
+        Assert.True(EngineHost.RunUntil(() => GUIMisc.interactable && !UIAnimator.instance.isAnimating));
+    }
+
+    static void Press(GameObject target)
+    {
+        Assert.True(EngineHost.Click(target));
+        Settle();
+    }
+
+    static void Press(string path) { Press(GameObject.Find(path)); }
+
+    static void Next() { Press(Field<Button>("nextButton").gameObject); }
+
+    static void Back()
+    {
+        EngineHost.PressKey(KeyCode.Escape);
+        Settle();
+    }
+
+    static void Answer(string label)
+    {
+        Press(GameObject.Find("Dialog/Panel/Buttons").GetComponentsInChildren<Text>().Single(t => t.text == label).gameObject);
+    }
+
+    /// <summary>
+    /// Starts the app with the placeholder of the heart scene and declines the register dialog.
+    /// </summary>
+    static void Start(string dataPath = null)
+    {
+        TestApp.Start(dataPath);
+        EngineHost.RegisterLevel("heart", () =>
+        {
+            Transform heart = StartScene.Group("Heart chambers#dummy~000900", null);
+            StartScene.Part("Left ventricle#organ~000901", heart, "organ", new Vector3(0.3f, 6.2f, 0.2f), new Vector3(0.3f, 0.4f, 0.3f));
+            StartScene.Part("Right ventricle#organ~000902", heart, "organ", new Vector3(0.1f, 6.2f, 0.2f), new Vector3(0.3f, 0.4f, 0.3f));
+        });
+        Answer("Don't ask again");
+    }
+
+    /// <summary>
+    /// Opens the course's chapter at index as its row in the course list does.
+    /// </summary>
+    static void Open(int index)
+    {
+        Chapter chapter = (Chapter)DataLoader.instance.GetTopics(DataLoader.Orderings.Course)[index];
+        viewer.StartCoroutine(chapter.Execute(() =>
+        {
+            UIAnimator.instance.AnimateTransition("home", chapter.animTarget);
+            GUIMisc.RegisterBackFunction(chapter.BackButtonFunctionality);
+        }));
+        Settle();
+    }
+
+    static void Swipe(float fromX, float toX)
+    {
+        foreach (var (x, phase) in new[] { (fromX, TouchPhase.Began), (toX, TouchPhase.Moved), (toX, TouchPhase.Ended) })
+        {
+            EngineHost.SetTouches(new Touch { position = new Vector2(x, 700), phase = phase });
+            EngineHost.Step();
+        }
+        EngineHost.SetTouches();
+        Settle();
+    }
+
+    [Fact]
+    public void TappedChapterOpensThenButtonsAndSwipesMoveThroughTheSections()
+    {
+        Start();
+        Press(GameObject.Find("Home/Assets/Content").GetComponentsInChildren<Text>().First(t => t.text == "Bones of the Body").transform.parent.gameObject);
+        Assert.Equal("Bones of the Body", title);
+        Assert.Equal("The skeleton is the framework of bones that supports the body.\nAn adult has 206 bones.", description);
+        ToggleBase favorite = Field<ToggleBase>("favoriteButton");
+        Assert.False(favorite.isOn || Field<Button>("prevButton").interactable);
+        Assert.True(Shown("Viewer/landmarkViewer"));
+
+        Next();
+        Assert.Equal("Skeleton Chart", title);
+        Assert.True(Shown("Viewer/imageViewer") && !Shown("Viewer/landmarkViewer"));
+        Press("Viewer Info/Right Bar/Main Buttons/Tools");
+        Press(favorite.gameObject);
+
+        // After the section's last chapter: the section-complete panel with the section's quiz.
+        Next();
+        Assert.False(Shown("Viewer Info/Title") || Shown("Viewer Info/Description"));
+        Assert.True(Shown("Viewer Info/Section Complete/To Quiz") && Shown("Viewer Info/Section Complete/To Checklist"));
+        Press("Viewer Info/Section Complete/To Next Chapter");
+        Assert.Equal("How Bones Grow", title);
+        Assert.True(Shown("Viewer Info/Title") && !Shown("Viewer Info/Section Complete"));
+        Assert.False(favorite.isOn || Shown("Viewer Info/Right Bar/Tools Menu"));
+
+        // A swipe to the left goes back, over the section's header.
+        Swipe(1800, 300);
+        Assert.Equal("Skeleton Chart", title);
+        Swipe(300, 1800);
+        Assert.True(Shown("Viewer Info/Section Complete"));
+        Swipe(1800, 300);
+        Assert.True(Shown("Viewer Info/Title") && favorite.isOn);
+        Assert.Equal("Skeleton Chart", title);
+
+        Back();
+        Assert.False(Shown("Viewer/imageViewer") || Shown("Viewer Info"));
+        Assert.True(Shown("Home"));
+    }
+
+    [Fact]
+    public void SectionsWithoutQuizAndTheCourseEndLeaveTheirButtonsOut()
+    {
+        Start();
+        Open(10);
+        Next();
+        Assert.False(Shown("Viewer Info/Section Complete/To Quiz"));
+        Assert.True(Shown("Viewer Info/Section Complete/To Next Chapter"));
+        Back();
+
+        Open(16);
+        Next();
+        Assert.True(Shown("Viewer Info/Section Complete/To Quiz"));
+        Assert.False(Shown("Viewer Info/Section Complete/To Next Chapter"));
+        Assert.False(Field<Button>("nextButton").interactable);
+    }
+
+    [Fact]
+    public void RatePromptComesOnTheFifthChangeAndItsAnswersActAsWritten()
+    {
+        Start();
+        PlayerPrefs.SetInt("_RateCounterAppOpen", 4);
+        PlayerPrefs.SetInt("_RateCounter", 3);
+        Open(1);
+        Next();
+        Assert.False(DialogManager.instance.isShowing);
+        Next();
+        Next();
+        Assert.Equal("Enjoying the app?", GameObject.Find("Dialog/Panel/Title").GetComponent<Text>().text);
+
+        // Closing it with the back key starts the count again.
+        Back();
+        Assert.Equal(0, PlayerPrefs.GetInt("_RateCounter", -1));
+        PlayerPrefs.SetInt("_RateCounter", 4);
+        Next();
+        Answer("Yes, rate it");
+        Assert.StartsWith("market://details?id=", EngineHost.lastOpenedUrl);
+        Assert.False(PlayerPrefs.HasKey("_RateCounter") || PlayerPrefs.HasKey("_RateCounterAppOpen"));
+
+        PlayerPrefs.SetInt("_RateCounterAppOpen", 4);
+        PlayerPrefs.SetInt("_RateCounter", 4);
+        Next();
+        Next();
+        Assert.False(DialogManager.instance.isShowing);
+    }
+
+    [Fact]
+    public void ViewsLoadSceneGenderTimelineAndLinksThenImageAndMovieShowTheirs()
+    {
+        Start();
+        Open(1);
+        Assert.Equal(Mask("MaleLayer"), Main_VB.instance.mainCamera.cullingMask);
+        Assert.Equal("Skull#bone~000101", selected);
+        Text[] links = Field<ToggleGroupOverride>("linkBox").GetComponentsInChildren<Text>();
+        Assert.Equal(new[] { "● Skull", "● Femurs" }, links.Select(t => t.text));
+        Press(links[0].gameObject);
+        Assert.Equal("The skull protects the brain.", description);
+        Press(links[1].gameObject);
+        Assert.Equal("Femur left#bone~000102", selected);
+        // Turning the last link off plays the view's own timeline again.
+        Press(links[1].gameObject);
+        Assert.Equal("Skull#bone~000101", selected);
+        Back();
+
+        Open(12);
+        Assert.Equal("Chambers of the Heart", title);
+        Assert.True(GameObject.Find("Heart chambers#dummy~000900").transform.IsChildOf(SystemLoader.instance.anatomyContainer));
+        Assert.Equal("Left ventricle#organ~000901", selected);
+        Next();
+        Assert.Equal("The Heartbeat", title);
+        Assert.False(Shown("Heart chambers#dummy~000900"));
+        Assert.Equal(0, Main_VB.instance.mainCamera.cullingMask);
+        Assert.Equal("blank", ((Image)Field<Button>("movieScreen").targetGraphic).sprite.name);
+        Back();
+
+        Open(2);
+        Image image = Field<Image>("imageView");
+        Assert.Equal("skeleton_chart", image.sprite.name);
+        Press(image.gameObject);
+        Assert.Equal(ScaleFactor.canvasSize, image.rectTransform.sizeDelta);
+        Swipe(1800, 300);
+        Assert.Equal("Skeleton Chart", title);
+        Back();
+        Assert.False(image.GetComponent<ToggleBase>().isOn);
+        Assert.Equal(Vector2.zero, image.rectTransform.sizeDelta);
+        Swipe(1800, 300);
+        Assert.Equal("Bones of the Body", title);
+
+        Assert.Equal(SystemLoader.ReadDefinition("000102"), SystemLoader.ReadDefinition("000103"));
+        Assert.Equal("No description is available for this part.", SystemLoader.ReadDefinition("000999"));
+    }
+
+    [Fact]
+    public void ToolsAndMoreMenusShareAndReturningHomeResetsTheViewer()
+    {
+        string data = TestApp.NewDataPath();
+        Start(data);
+        Open(2);
+        CanvasGroup tools = Field<CanvasGroup[]>("mainButtons")[0];
+        Press(tools.gameObject);
+        Assert.False(tools.transform.parent.gameObject.activeSelf);
+        Assert.Equal(0, tools.alpha);
+        Press("Viewer Info/Right Bar/Tools Menu/Email");
+        Assert.Equal("mailto:?subject=A%20view%20from%20the%20anatomy%20app&body=Here%20is%20a%20view%20I%20wanted%20to%20share%20with%20you."
+            + "%0A%0AGet%20the%20app%20here%3A%20http%3A%2F%2Fgo.vendor.example%2Fanatomy-and-physiology-android", EngineHost.lastOpenedUrl);
+        Press("Viewer Info/Right Bar/Tools Menu/Save");
+        Assert.Equal(17 + 2048 * 1536, new FileInfo(Assert.Single(Directory.GetFiles(data, "Screenshot *.pgm"))).Length);
+        Back();
+        Assert.True(Shown("Viewer Info/Right Bar/Main Buttons") && !Shown("Viewer Info/Right Bar/Tools Menu"));
+        Assert.Equal(1, tools.alpha);
+
+        Press("Viewer Info/Right Bar/Main Buttons/More");
+        Press("Viewer Info/Right Bar/More Menu/News");
+        Assert.Equal("http://go.vendor.example/anatomy-and-physiology-android-customer-page", EngineHost.lastOpenedUrl);
+        Press("Viewer Info/Right Bar/More Menu/Contact");
+        Answer("Email Us");
+        Assert.Equal("mailto:support@vendor.example?subject=A%20message%20from%20an%20Anatomy%20%26%20Physiology%20Android%20tablet%20user&body=", EngineHost.lastOpenedUrl);
+        Assert.False(Field<ToggleBase>("contactButton").isOn);
+
+        // Leaving for the quiz with the menu open, the left bar hidden and the tips shown.
+        Press("Viewer Info/Left Bar Toggle");
+        Assert.False(Shown("Viewer Info/Left Bar"));
+        HelpBubbleManager.instance.SetHelpBubbleGroupWithName("ViewGroup", true);
+        Assert.Equal("Share this view, save it or take notes", GameObject.Find("Help Bubbles/Help Bubble(Clone)/Text").GetComponent<Text>().text);
+        Assert.True(Shown("Swipe Hint"));
+        Next();
+        Press("Viewer Info/Section Complete/To Quiz");
+        Assert.True(Shown("Quiz") && !Shown("Viewer/imageViewer"));
+        Assert.True(tools.transform.parent.gameObject.activeSelf && tools.alpha == 1);
+        Assert.False(Field<Button>("moreMenuBackBtn").transform.parent.gameObject.activeSelf);
+        Assert.True(LeftBarResizer.instance.leftBarToggleIsOn && LeftBarResizer.instance.gameObject.activeSelf);
+        Assert.False(Shown("Help Bubbles/Help Bubble(Clone)") || Shown("Swipe Hint"));
+    }
+
+    [Fact]
+    public void ContactDialogCancelOpensNothingWhileRateUsOpensTheReviewPage()
+    {
+        Start();
+        Open(1);
+        Press("Viewer Info/Right Bar/Main Buttons/More");
+        Press("Viewer Info/Right Bar/More Menu/Contact");
+        Answer("Cancel");
+        Assert.Null(EngineHost.lastOpenedUrl);
+        Assert.False(Field<ToggleBase>("contactButton").isOn);
+        Press("Viewer Info/Right Bar/More Menu/Contact");
+        Answer("Rate Us");
+        Assert.StartsWith("market://details?id=", EngineHost.lastOpenedUrl);
+        Press("Viewer Info/Right Bar/More Menu/Back");
+        Assert.True(Shown("Viewer Info/Right Bar/Main Buttons") && !Shown("Viewer Info/Right Bar/More Menu"));
+    }
+
+    [Fact]
+    public void ViewerAnimatorMovesTheContentBoxesOnSelectionAndSplit()
+    {
+        Start();
+        Open(5);
+        Assert.Equal(Mask("FemaleLayer"), Main_VB.instance.mainCamera.cullingMask);
+        ViewerAnimator animator = viewer.GetComponent<ViewerAnimator>();
+        GameObject box = viewer.transform.Find("anatomyViewer/Content Box").gameObject;
+        // As the selection and split-screen events call it.
+        animator.OnSelectOrDeselect(true);
+        Settle();
+        Assert.True(box.activeSelf);
+        animator.OnToggleSplit(true);
+        Assert.False(box.GetComponent<ContentBoxAnimation>().active || Shown("Viewer/anatomyViewer/Content Box/Visibility Buttons"));
+        Assert.Equal(-100, ((RectTransform)box.transform).anchoredPosition.y);
+        animator.OnToggleSplit(false);
+        Assert.True(box.GetComponent<ContentBoxAnimation>().active && Shown("Viewer/anatomyViewer/Content Box/Visibility Buttons"));
+        animator.OnSelectOrDeselect(false);
+        Settle();
+        Assert.False(box.activeSelf);
+    }
+}
