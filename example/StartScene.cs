@@ -104,7 +104,6 @@ public static partial class StartScene
         body.AddComponent<MobileControlFunctions>();
         body.AddComponent<TimelineManagerFunctions>();
         body.AddComponent<SelectionFunctions>();
-        body.AddComponent<NotecardManager>();
         BuildModelTools(GameObject.Find("GUI").transform, body);
 
         GameObject loading = Make("Loading", null, typeof(RectTransform), typeof(Canvas));
