@@ -1,12 +1,17 @@
 using UnityEngine;
 
 /// <summary>
-/// Animates the inspection camera. TODO(3D model issue).
+/// Animates the inspection camera from the from* values to the ani* values, or to the objAni*
+/// values when gainPerspective asks for the part's own viewing angle, over animationDuration
+/// seconds from animationStartTime. Callers set the fields and call StartAnimateCamera; Main_VB calls
+/// it again every FixedUpdate while animating. The body goes back to zoomBodyPosition meanwhile.
 /// </summary>
 public class CameraFunctions : MonoBehaviourSingleton<CameraFunctions>
 {
     public bool animating;
+    // Set with each zoom request; the first step of the animation takes it and starts the clock.
     public bool newZoom;
+    // Set for one animation that also turns to the part's best viewing angle.
     public bool gainPerspective;
     public string animationID;
     public float animationStartTime;
@@ -21,11 +26,83 @@ public class CameraFunctions : MonoBehaviourSingleton<CameraFunctions>
     public Vector3 fromBodyPosition;
     public Quaternion fromBodyRotation;
     public Vector3 zoomBodyPosition;
+    // Bounds of a group being framed, relative to the body (VisibilityFunctions.CalculateGroupCenter).
     public Vector3 groupMin, groupMax;
 
-    public void StartAnimateCamera() { animating = false; }
+    /// <summary>
+    /// One step of the animation: sets the camera for the time elapsed, and ends the animation once
+    /// the duration has passed.
+    /// </summary>
+    public void StartAnimateCamera()
+    {
+        if (newZoom)
+        {
+            animationStartTime = Time.time;
+            newZoom = false;
+        }
+        float t = animationDuration > 0 ? Mathf.Clamp01((Time.time - animationStartTime) / animationDuration) : 1f;
+        float s = Mathf.SmoothStep(0, 1, t);
 
-    public void CameraOrbit(string args) { }
+        ObjectInspectionCamera cam = ObjectInspectionCamera.instance;
+        cam.x = Mathf.Lerp(fromX, gainPerspective ? objAniX : aniX, s);
+        cam.y = Mathf.Lerp(fromY, gainPerspective ? objAniY : aniY, s);
+        cam.distance = Mathf.Lerp(fromDistance, gainPerspective ? objAniDistance : aniDistance, s);
+        cam.pivotPosition = Vector3.Lerp(fromPivotPosition, gainPerspective ? objAniPivotPosition : aniPivotPosition, s);
 
-    public void CameraMove(string args) { }
+        Transform body = Main_VB.instance.fullBody.transform;
+        body.position = Vector3.Lerp(fromBodyPosition, zoomBodyPosition, s);
+        body.rotation = Quaternion.Slerp(fromBodyRotation, Main_VB.instance.initBodyRotation, s);
+
+        if (t >= 1f)
+        {
+            animating = false;
+            gainPerspective = false;
+        }
+        cam.UpdateCamera();
+    }
+
+    /// <summary>
+    /// "dx,dy,distanceRatio,duration": turns the orbit by dx and dy degrees and multiplies the
+    /// distance by distanceRatio about the same pivot; duration 0 sets it at once.
+    /// </summary>
+    public void CameraOrbit(string args)
+    {
+        string[] a = args.Split(',');
+        ObjectInspectionCamera cam = ObjectInspectionCamera.instance;
+        Animate(cam.x + float.Parse(a[0]), cam.y + float.Parse(a[1]), cam.distance * float.Parse(a[2]), cam.pivotPosition, float.Parse(a[3]), "cameraOrbit");
+    }
+
+    /// <summary>
+    /// "px,py,pz,x,y,distance,duration": moves the pivot and sets the orbit. The timeline passes the
+    /// pivot's y 1.5 lower, which is added back here.
+    /// </summary>
+    public void CameraMove(string args)
+    {
+        string[] a = args.Split(',');
+        Vector3 pivot = new Vector3(float.Parse(a[0]), float.Parse(a[1]) + 1.5f, float.Parse(a[2]));
+        Animate(float.Parse(a[3]), float.Parse(a[4]), float.Parse(a[5]), pivot, float.Parse(a[6]), "cameraMove");
+    }
+
+    void Animate(float toX, float toY, float toDistance, Vector3 toPivot, float duration, string id)
+    {
+        ObjectInspectionCamera cam = ObjectInspectionCamera.instance;
+        Transform body = Main_VB.instance.fullBody.transform;
+        fromX = cam.x;
+        fromY = cam.y;
+        fromDistance = cam.distance;
+        fromPivotPosition = cam.pivotPosition;
+        fromBodyPosition = zoomBodyPosition = body.position;
+        fromBodyRotation = body.rotation;
+        aniX = toX;
+        aniY = toY;
+        aniDistance = toDistance;
+        aniPivotPosition = toPivot;
+        gainPerspective = false;
+        newZoom = false;
+        animationID = id;
+        animationDuration = duration;
+        animationStartTime = Time.time;
+        animating = true;
+        StartAnimateCamera();
+    }
 }
