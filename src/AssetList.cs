@@ -111,10 +111,14 @@ namespace AssetList
         /// </summary>
         protected abstract IEnumerator LoadContent();
 
+        /// <summary>
+        /// Returns home from the viewer's open panel, which is another chapter's when the viewer
+        /// moved on from this one.
+        /// </summary>
         public override void BackButtonFunctionality()
         {
             MonoBehaviourSingleton<AssetViewerManager>.instance.OnReturnHome();
-            MonoBehaviourSingleton<UIAnimator>.instance.AnimateTransition(animTarget, "home");
+            MonoBehaviourSingleton<AssetViewerManager>.instance.GetComponent<UIAnimationCopySource>().AnimateFromActiveChildTo("home");
         }
     }
 
@@ -244,6 +248,12 @@ namespace AssetList
 
         public override IEnumerator Execute(Action onComplete)
         {
+            // The quiz panel opens on this quiz's own page whichever way it is entered: the quiz
+            // list (to animTarget), the results (next quiz) or the viewer ("quizFromViewer"). Showing
+            // it first also ends what waits for a transition (the viewer unloads its models), before
+            // the quiz loads its own scene.
+            UIAnimator animator = MonoBehaviourSingleton<UIAnimator>.instance;
+            animator.AnimateTransition(animator.GetAnimation<UIAnimation>(animTarget), true);
             yield return MonoBehaviourSingleton<QuizManager>.instance.LoadQuiz(
                 id, index, name, this is SelectionQuiz, isLastQuiz, score => lastScore = (int)score, data);
 
