@@ -109,7 +109,7 @@ namespace UnityEngine.UI
 					yPos -= generator.lines[0].height;
 					// Each wrap adds one line height, which minHeight and preferredHeight then
 					// include.
-					extraLineDelta += generator.lines[0].height;
+					extraLineDelta += generator.lines[0].height / scaleFactor;
 					currDelta = 0;
 				}
 				else if (!linkText.text.StartsWith(" "))
