@@ -1,17 +1,37 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// A panel animated by the links under it. TODO(UI framework issue).
+/// A panel the UIAnimator moves in and out through the links listed in attributes: each active
+/// link writes its curve into the animator's clip, over the whole clip, or over the first half
+/// going out and the second half coming in when the panel is two-phase. A panel with no active
+/// link has nothing to animate, so its transition completes at once.
 /// </summary>
 public class BasicUIAnimation : UIAnimation
 {
-    public override bool isTwoPhase { get { return false; } }
+    [SerializeField] protected List<UIAnimationLink> attributes = new List<UIAnimationLink>();
+    [SerializeField] protected bool m_IsTwoPhase;
+    [SerializeField] protected bool m_KeepActive;
 
-    public override bool keepActive { get { return false; } }
+    public override bool isTwoPhase { get { return m_IsTwoPhase; } }
 
-    public override bool IsAnimationDoingNothing() { return true; }
+    public override bool keepActive { get { return m_KeepActive; } }
 
-    public override void SetAnimationCurve(AnimationClip clip, bool isIncoming, bool forceSinglePhase) { }
+    public override bool IsAnimationDoingNothing()
+    {
+        return !attributes.Exists(link => link != null && link.isActive);
+    }
+
+    public override void SetAnimationCurve(AnimationClip clip, bool isIncoming, bool forceSinglePhase)
+    {
+        foreach (UIAnimationLink link in attributes)
+        {
+            if (link != null && link.isActive)
+            {
+                SetCurveForData(link, clip, isIncoming, forceSinglePhase);
+            }
+        }
+    }
 
     protected void SetCurveForData(UIAnimationLink link, AnimationClip clip, bool isIncoming, bool forceSinglePhase)
     {

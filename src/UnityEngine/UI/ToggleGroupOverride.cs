@@ -5,7 +5,9 @@ using UnityEngine.EventSystems;
 namespace UnityEngine.UI
 {
     /// <summary>
-    /// A toggle group for ToggleBase toggles. TODO(UI framework issue).
+    /// A toggle group for ToggleBase toggles, as the engine's ToggleGroup: the active toggles register
+    /// themselves, turning one on turns the others off through SetToggle, and unless allowSwitchOff
+    /// is set the last toggle on cannot be switched off (ToggleBase keeps it on).
     /// </summary>
     public class ToggleGroupOverride : UIBehaviour
     {
@@ -35,6 +37,9 @@ namespace UnityEngine.UI
 
         public IEnumerable<ToggleBase> ActiveToggles() { return m_Toggles.Where(t => t.isOn); }
 
+        /// <summary>
+        /// Switch-off is allowed only while the toggles are turned off.
+        /// </summary>
         public void SetAllTogglesOff()
         {
             bool oldAllowSwitchOff = m_AllowSwitchOff;
