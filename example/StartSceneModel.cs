@@ -2,8 +2,9 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The 3D model's tools in the first scene: the pronunciation player on Body and the visibility
-/// buttons (multi-select, fade and hide the selection) under the GUI.
+/// The 3D model's tools in the first scene: the pronunciation player on Body, the visibility
+/// buttons (multi-select, fade and hide the selection) under the GUI, and the selection events
+/// that slide the viewer's content box in and out.
 /// </summary>
 public static partial class StartScene
 {
@@ -12,7 +13,8 @@ public static partial class StartScene
         body.AddComponent<PronunciationManager>();
 
         // A row at the bottom, clear of the model. It starts hidden (its OnEnable needs the
-        // managers on Body); VisibilityButtons.Activate shows it where the scene allows hiding.
+        // managers on Body); opening the 3D view shows it (VisibilityButtons.Activate, where the
+        // scene allows hiding) and leaving the view hides it.
         GameObject panel = Make("VisibilityButtons", gui, typeof(RectTransform));
         panel.SetActive(false);
         RectTransform rect = (RectTransform)panel.transform;
@@ -30,6 +32,10 @@ public static partial class StartScene
         multiSelect.onValueChanged.AddListener(on => SelectionFunctions.instance.multiSelectOn = on);
         fade.onValueChanged.AddListener(buttons.ToggleTransparent);
         hide.onValueChanged.AddListener(buttons.ToggleHidden);
+        UIAnimationEvent anatomyViewer = gui.Find("Viewer/anatomyViewer").GetComponent<UIAnimationEvent>();
+        anatomyViewer.AddListener(UIAnimationEvent.Type.EnterStart, buttons.Activate);
+        anatomyViewer.AddListener(UIAnimationEvent.Type.ExitStart, () => panel.SetActive(false));
+        body.GetComponent<SelectionFunctions>().onSelectOrDeselect.AddListener(gui.Find("Viewer").GetComponent<ViewerAnimator>().OnSelectOrDeselect);
     }
 
     static ToggleOverride MakeToggle(string name, Transform parent, ToggleGroupOverride group)

@@ -42,6 +42,8 @@ public class ModelTests
         EngineHost.Step();
         EngineHost.ReleaseMouse(0);
         EngineHost.Step(frames);
+        // A first selection or a deselection slides the content box, which holds GUI input.
+        Assert.True(EngineHost.RunUntil(() => GUIMisc.interactable));
     }
 
     [Fact]
@@ -166,9 +168,7 @@ public class ModelTests
     public void VisibilityButtonsAndToolsHideFadeAndShowTheSelectionAndTheOthers()
     {
         StartModel();
-        VisibilityButtons buttons = GameObject.Find("GUI").transform.Find("VisibilityButtons").GetComponent<VisibilityButtons>();
-        buttons.Activate();
-        EngineHost.Step();
+        VisibilityButtons buttons = GameObject.Find("GUI/VisibilityButtons").GetComponent<VisibilityButtons>();
         GameObject fade = GameObject.Find("Fade"), hide = GameObject.Find("Hide");
         Renderer skull = Part("Skull#bone~000101");
         ClickAt(ScreenOf("Skull#bone~000101"), 30);

@@ -72,6 +72,7 @@ public class QuizTests
         EngineHost.Step();
         EngineHost.ReleaseMouse(0);
         EngineHost.Step(3);
+        Assert.True(EngineHost.RunUntil(() => GUIMisc.interactable));
     }
 
     static string[] selected { get { return SelectionFunctions.instance.selectedObjects.Select(g => g.name).ToArray(); } }
