@@ -39,6 +39,18 @@ public static partial class StartScene
         return c;
     }
 
+    /// <summary>
+    /// Stretches the rect over the given fractions of its parent.
+    /// </summary>
+    public static T Place<T>(T c, float x0, float y0, float x1, float y1) where T : Component
+    {
+        RectTransform r = (RectTransform)c.transform;
+        r.anchorMin = new Vector2(x0, y0);
+        r.anchorMax = new Vector2(x1, y1);
+        r.sizeDelta = Vector2.zero;
+        return c;
+    }
+
     public static Text MakeText(string name, Transform parent, string text = "")
     {
         Text t = Make(name, parent, typeof(RectTransform)).AddComponent<Text>();

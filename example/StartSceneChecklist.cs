@@ -13,15 +13,15 @@ public static partial class StartScene
     {
         Transform home = gui.Find("Home");
         GameObject panel = Make("Checklist Panel", home, typeof(RectTransform));
-        Stretch(panel.transform, 0.29f, 0.1f, 1, 0.92f);
+        Place(panel.transform, 0.29f, 0.1f, 1, 0.92f);
         CanvasGroup group = panel.AddComponent<CanvasGroup>();
         group.alpha = 0;
         group.interactable = group.blocksRaycasts = false;
-        Text title = Stretch(MakeText("Checklist Title", panel.transform), 0, 0.9f, 1, 1);
-        Text completed = Stretch(MakeText("Checklist Completed", panel.transform), 0, 0.82f, 1, 0.9f);
+        Text title = Place(MakeText("Checklist Title", panel.transform), 0, 0.9f, 1, 1);
+        Text completed = Place(MakeText("Checklist Completed", panel.transform), 0, 0.82f, 1, 0.9f);
 
-        ScrollRect scroll = Stretch(Add<ScrollRect>(Make("Checklist Scroll", panel.transform, typeof(RectTransform)), ("m_Horizontal", false)), 0, 0, 1, 0.82f);
-        RectTransform content = Stretch(Make("Checklist Content", scroll.transform, typeof(RectTransform)).transform as RectTransform, 0, 1, 1, 1);
+        ScrollRect scroll = Place(Add<ScrollRect>(Make("Checklist Scroll", panel.transform, typeof(RectTransform)), ("m_Horizontal", false)), 0, 0, 1, 0.82f);
+        RectTransform content = Place(Make("Checklist Content", scroll.transform, typeof(RectTransform)).transform as RectTransform, 0, 1, 1, 1);
         content.pivot = new Vector2(0.5f, 1);
         scroll.content = content;
         Add<ChecklistVerticalLayoutGroup>(content.gameObject, ("m_Spacing", 10f), ("m_ChildForceExpandHeight", false),
@@ -34,15 +34,15 @@ public static partial class StartScene
         Text header = MakeText("Header", prefabs);
         header.fontSize = 28;
         GameObject check = Make("Check", prefabs, typeof(RectTransform));
-        Text checkText = Stretch(MakeText("Text", check.transform), 0, 0, 1, 1);
+        Text checkText = Place(MakeText("Text", check.transform), 0, 0, 1, 1);
         checkText.rectTransform.offsetMax = new Vector2(-80, 0);
-        Image box = Stretch(Make("Box", check.transform, typeof(RectTransform)).AddComponent<Image>(), 1, 1, 1, 1);
+        Image box = Place(Make("Box", check.transform, typeof(RectTransform)).AddComponent<Image>(), 1, 1, 1, 1);
         box.rectTransform.offsetMin = new Vector2(-70, -70);
         box.rectTransform.offsetMax = new Vector2(-10, -10);
         Add<ToggleOverride>(check, ("graphic", box), ("m_TargetGraphic", checkText));
         Add<ChecklistScrollElement>(check, ("target", checkText));
         Text link = MakeText("Link", prefabs);
-        Stretch(link, 0, 1, 0, 1).rectTransform.pivot = new Vector2(0, 1);
+        Place(link, 0, 1, 0, 1).rectTransform.pivot = new Vector2(0, 1);
         link.gameObject.AddComponent<Button>().targetGraphic = link;
 
         Transform tabs = home.Find("Tabs");
@@ -57,15 +57,4 @@ public static partial class StartScene
         tabs.Find("Checklist").GetComponent<ToggleBase>().onValueChanged.AddListener(checklist.OnSwitchToChecklist);
     }
 
-    /// <summary>
-    /// Stretches the rect over the given fractions of its parent.
-    /// </summary>
-    static T Stretch<T>(T c, float x0, float y0, float x1, float y1) where T : Component
-    {
-        RectTransform r = (RectTransform)c.transform;
-        r.anchorMin = new Vector2(x0, y0);
-        r.anchorMax = new Vector2(x1, y1);
-        r.sizeDelta = Vector2.zero;
-        return c;
-    }
 }

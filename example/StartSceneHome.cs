@@ -132,16 +132,6 @@ public static partial class StartScene
             return Make(name, parent, typeof(RectTransform)).AddComponent<Image>();
         }
 
-        // Stretches the rect over the given fractions of its parent.
-        T Place<T>(T c, float x0, float y0, float x1, float y1) where T : Component
-        {
-            RectTransform r = (RectTransform)c.transform;
-            r.anchorMin = new Vector2(x0, y0);
-            r.anchorMax = new Vector2(x1, y1);
-            r.sizeDelta = Vector2.zero;
-            return c;
-        }
-
         // Spans the parent's width at its top, with the given height.
         GameObject Top(GameObject g, float height)
         {

@@ -15,8 +15,8 @@ public static partial class StartScene
         GameObject quiz = QuizPanel("Quiz", gui, "quizNoBG", 0, 0, 1, 1);
         QuizAnimation(quiz, "quizFromViewer", false);
         QuizManager manager = quiz.AddComponent<QuizManager>();
-        Text title = QuizPlace(MakeText("Title", quiz.transform), 0, 0.92f, 0.85f, 1);
-        Text questionNum = QuizPlace(MakeText("QuestionNum", quiz.transform), 0, 0.86f, 1, 0.92f);
+        Text title = Place(MakeText("Title", quiz.transform), 0, 0.92f, 0.85f, 1);
+        Text questionNum = Place(MakeText("QuestionNum", quiz.transform), 0, 0.86f, 1, 0.92f);
         Button exit = QuizButton("Exit", quiz.transform, "done", 0.85f, 0.92f, 1, 1);
         exit.onClick.AddListener(manager.Exit);
 
@@ -24,7 +24,7 @@ public static partial class StartScene
         GameObject mcPage = QuizPanel("MCQuiz", quiz.transform, "mcQuiz", 0, 0, 1, 0.86f);
         mcPage.AddComponent<Image>();
         MCQuizManager mc = QuizSubManager(new MCQuizManager(), mcPage, manager);
-        Transform options = QuizPlace(Make("Options", mc.fadeGroup.transform, typeof(RectTransform)).transform, 0.1f, 0.3f, 0.9f, 0.75f);
+        Transform options = Place(Make("Options", mc.fadeGroup.transform, typeof(RectTransform)).transform, 0.1f, 0.3f, 0.9f, 0.75f);
         ToggleGroupOverride group = Add<ToggleGroupOverride>(options.gameObject, ("m_AllowSwitchOff", true));
         ToggleBase[] toggles = new ToggleBase[4];
         for (int i = 0; i < toggles.Length; i++)
@@ -42,11 +42,11 @@ public static partial class StartScene
         EngineHost.Set(select, "showFadeHideButtons", Make("FadeHideButtons", selectPage.transform, typeof(RectTransform)).AddComponent<VisibilityButtons>());
 
         GameObject results = QuizPanel("Results", quiz.transform, "quizResults", 0, 0, 1, 0.86f);
-        Transform details = QuizPlace(Make("Details", results.transform, typeof(RectTransform)).transform, 0, 0.2f, 1, 0.8f);
+        Transform details = Place(Make("Details", results.transform, typeof(RectTransform)).transform, 0, 0.2f, 1, 0.8f);
         Text detail = MakeText("QuizDetail", EngineHost.Prefab("QuizPrefabs", true).transform);
         Make("Icon", detail.transform, typeof(RectTransform)).AddComponent<Image>();
         Add<QuizManager>(quiz, ("title", title), ("questionNum", questionNum),
-            ("resultsText", QuizPlace(MakeText("ResultsText", results.transform), 0, 0.8f, 1, 1)),
+            ("resultsText", Place(MakeText("ResultsText", results.transform), 0, 0.8f, 1, 1)),
             ("resultsNextQuizBtn", QuizButton("NextQuiz", results.transform, "next_quiz", 0.6f, 0, 1, 0.15f)),
             ("detailsContent", details), ("detailsPrefab", detail.gameObject),
             ("detailsCorrectSprite", QuizSprite("correct")), ("detailsIncorrectSprite", QuizSprite("incorrect")),
@@ -73,11 +73,11 @@ public static partial class StartScene
     /// </summary>
     static T QuizSubManager<T>(T m, GameObject page, QuizManager manager) where T : SubQuizManager
     {
-        Transform content = QuizPlace(Make("Question", page.transform, typeof(RectTransform)).transform, 0, 0.2f, 1, 1);
+        Transform content = Place(Make("Question", page.transform, typeof(RectTransform)).transform, 0, 0.2f, 1, 1);
         m.fadeGroup = content.gameObject.AddComponent<CanvasGroup>();
-        m.altQuestionNum = QuizPlace(MakeText("QuestionNum", content), 0, 0.9f, 0.3f, 1);
-        EngineHost.Set(m, "prompt", QuizPlace(MakeText("Prompt", content), 0.3f, 0.75f, 1, 1));
-        EngineHost.Set(m, "feedbackText", QuizPlace(MakeText("Feedback", content), 0, 0, 0.6f, 0.25f));
+        m.altQuestionNum = Place(MakeText("QuestionNum", content), 0, 0.9f, 0.3f, 1);
+        EngineHost.Set(m, "prompt", Place(MakeText("Prompt", content), 0.3f, 0.75f, 1, 1));
+        EngineHost.Set(m, "feedbackText", Place(MakeText("Feedback", content), 0, 0, 0.6f, 0.25f));
         ToggleOverride showCorrect = QuizToggle("ShowCorrect", content, 0.6f, 0, 1, 0.25f);
         ((Text)showCorrect.targetGraphic).text = Localizer.Get("show_correct");
         showCorrect.onValueChanged.AddListener(manager.ShowCorrect);
@@ -91,7 +91,7 @@ public static partial class StartScene
     static GameObject QuizPanel(string name, Transform parent, string key, float x0, float y0, float x1, float y1)
     {
         GameObject g = Make(name, parent, typeof(RectTransform));
-        QuizPlace(g.transform, x0, y0, x1, y1);
+        Place(g.transform, x0, y0, x1, y1);
         QuizAnimation(g, key, false);
         return g;
     }
@@ -121,7 +121,7 @@ public static partial class StartScene
     static ToggleOverride QuizToggle(string name, Transform parent, float x0, float y0, float x1, float y1)
     {
         GameObject g = Make(name, parent, typeof(RectTransform));
-        QuizPlace(g.transform, x0, y0, x1, y1);
+        Place(g.transform, x0, y0, x1, y1);
         Image check = Make("Check", g.transform, typeof(RectTransform)).AddComponent<Image>();
         return Add<ToggleOverride>(g, ("graphic", check), ("m_TargetGraphic", MakeText("Label", g.transform)));
     }
@@ -129,7 +129,7 @@ public static partial class StartScene
     static Button QuizButton(string name, Transform parent, string labelKey, float x0, float y0, float x1, float y1)
     {
         GameObject g = Make(name, parent, typeof(RectTransform));
-        QuizPlace(g.transform, x0, y0, x1, y1);
+        Place(g.transform, x0, y0, x1, y1);
         Button b = g.AddComponent<Button>();
         b.targetGraphic = g.AddComponent<Image>();
         // The scene holds the key; LocalizedText turns it into the string as it wakes.
@@ -144,15 +144,4 @@ public static partial class StartScene
         return s;
     }
 
-    /// <summary>
-    /// Stretches the rect over the given fractions of its parent.
-    /// </summary>
-    static T QuizPlace<T>(T c, float x0, float y0, float x1, float y1) where T : Component
-    {
-        RectTransform r = (RectTransform)c.transform;
-        r.anchorMin = new Vector2(x0, y0);
-        r.anchorMax = new Vector2(x1, y1);
-        r.sizeDelta = Vector2.zero;
-        return c;
-    }
 }

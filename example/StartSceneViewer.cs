@@ -140,16 +140,6 @@ public static partial class StartScene
             return b;
         }
 
-        // Stretches the rect over the given fractions of its parent, clear of the model in the middle.
-        T Place<T>(T c, float x0, float y0, float x1, float y1) where T : Component
-        {
-            RectTransform r = (RectTransform)c.transform;
-            r.anchorMin = new Vector2(x0, y0);
-            r.anchorMax = new Vector2(x1, y1);
-            r.sizeDelta = Vector2.zero;
-            return c;
-        }
-
         ToggleBase Toggle(string name, Transform parent, UnityAction<bool> onValueChanged)
         {
             GameObject g = Make(name, parent, typeof(RectTransform));

@@ -4,14 +4,10 @@ using AssetList;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestApp;
 
 public class FavoritesTests
 {
-    static void Settle()
-    {
-        EngineHost.Step(3);
-        Assert.True(EngineHost.RunUntil(() => GUIMisc.interactable && !UIAnimator.instance.isAnimating));
-    }
 
     static void Press(string path)
     {

@@ -4,6 +4,7 @@ using GoogleUniversalAnalytics;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestApp;
 
 public class QuizTests
 {
@@ -16,12 +17,6 @@ public class QuizTests
     static string Label(ToggleBase t) { return ((Text)t.targetGraphic).text; }
 
     static Quiz FindQuiz(string id) { return DataLoader.instance.GetTopics(DataLoader.Orderings.Quiz).OfType<Quiz>().Single(q => q.id == id); }
-
-    static void Settle()
-    {
-        EngineHost.Step(3);
-        Assert.True(EngineHost.RunUntil(() => GUIMisc.interactable && !UIAnimator.instance.isAnimating));
-    }
 
     static void Press(GameObject target)
     {

@@ -18,6 +18,15 @@ public static class TestApp
     }
 
     /// <summary>
+    /// Runs frames until no transition holds the GUI's input.
+    /// </summary>
+    public static void Settle()
+    {
+        EngineHost.Step(3);
+        Assert.True(EngineHost.RunUntil(() => GUIMisc.interactable && !UIAnimator.instance.isAnimating));
+    }
+
+    /// <summary>
     /// Launches as the example does and runs frames until the anatomy has loaded.
     /// </summary>
     public static void Start(string dataPath = null)

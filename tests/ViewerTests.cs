@@ -4,6 +4,7 @@ using AssetList;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestApp;
 
 public class ViewerTests
 {
@@ -23,12 +24,6 @@ public class ViewerTests
     /// Whether the object at the path shows (GameObject.Find finds active objects only).
     /// </summary>
     static bool Shown(string path) { return GameObject.Find(path) != null; }
-
-    static void Settle()
-    {
-        EngineHost.Step(3);
-        Assert.True(EngineHost.RunUntil(() => GUIMisc.interactable && !UIAnimator.instance.isAnimating));
-    }
 
     static void Press(GameObject target)
     {
