@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace GoogleUniversalAnalytics
 {
-    public enum HitType { Pageview, Appview, Event, Transaction, Item, Social, Exception, Timing }
+    public enum HitType { Appview, Event, Exception }
 
     public class Hit
     {

@@ -17,8 +17,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
@@ -43,8 +41,6 @@ namespace UnityEngine
 
         public Transform transform { get { return m_Transform; } }
 
-        public GameObject gameObject { get { return this; } }
-
         public bool activeSelf { get { return m_Active; } }
 
         public bool activeInHierarchy
@@ -64,8 +60,6 @@ namespace UnityEngine
             m_Active = value;
             Engine.ActivationChanged(this, was);
         }
-
-        public bool CompareTag(string t) { return tag == t; }
 
         internal void ReplaceTransform(Transform t)
         {

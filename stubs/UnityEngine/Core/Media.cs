@@ -15,7 +15,6 @@ namespace UnityEngine
             new List<(string, Type, string, AnimationCurve)>();
 
         public float frameRate { get; set; } = 60f;
-        public bool legacy { get; set; } = true;
 
         public float length
         {
@@ -126,7 +125,6 @@ namespace UnityEngine
         public bool isPlaying { get; private set; }
 
         public void Play() { if (m_Clip != null) { played = 0; isPlaying = true; } }
-        public void Stop() { isPlaying = false; }
 
         void IFrameStep.FrameStep()
         {
@@ -141,7 +139,6 @@ namespace UnityEngine
         internal readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
 
         public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value)); }
-        public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
     }
 
     public sealed class WWW
@@ -150,11 +147,6 @@ namespace UnityEngine
         internal readonly WWWForm form;
 
         public string url { get; private set; }
-        public bool isDone { get { return true; } }
-        public string error { get { return "No network in the stand-in"; } }
-        public string text { get { return string.Empty; } }
-
-        public WWW(string url) : this(url, null) { }
 
         public WWW(string url, WWWForm form)
         {

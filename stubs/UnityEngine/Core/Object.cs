@@ -42,11 +42,6 @@ namespace UnityEngine
             if (go != null) go.transform.root.gameObject.keepOnLoad = true;
         }
 
-        public static Object Instantiate(Object original)
-        {
-            return Serializer.Instantiate(original);
-        }
-
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
             Object clone = Serializer.Instantiate(original);

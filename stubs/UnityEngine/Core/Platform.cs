@@ -25,7 +25,7 @@ namespace UnityEngine
         internal static void Reset() { time = deltaTime = unscaledDeltaTime = 0; frameCount = 0; }
     }
 
-    public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32 }
+    public enum KeyCode { Escape = 27 }
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
@@ -33,7 +33,6 @@ namespace UnityEngine
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
     }
@@ -52,7 +51,6 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int button) { return up.Contains(button); }
         public static bool GetMouseButton(int button) { return held.Contains(button); }
         public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
-        public static Touch GetTouch(int index) { return touches[index]; }
 
         internal static void Press(int button) { queuedDown.Add(button); }
         internal static void Release(int button) { queuedUp.Add(button); }
@@ -85,7 +83,6 @@ namespace UnityEngine
     public static class SleepTimeout
     {
         public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     public static class Screen
@@ -105,7 +102,7 @@ namespace UnityEngine
         public static int graphicsMemorySize { get { return 512; } }
     }
 
-    public enum ThreadPriority { Low = 0, BelowNormal = 1, Normal = 2, High = 4 }
+    public enum ThreadPriority { BelowNormal = 1, High = 4 }
 
     public static class Application
     {
@@ -121,8 +118,6 @@ namespace UnityEngine
         public static void Quit() { quitRequested = true; }
 
         public static AsyncOperation LoadLevelAsync(int index) { return Engine.LoadLevel(index, false); }
-        public static AsyncOperation LoadLevelAsync(string name) { return Engine.LoadLevel(name, false); }
-        public static AsyncOperation LoadLevelAdditiveAsync(int index) { return Engine.LoadLevel(index, true); }
         public static AsyncOperation LoadLevelAdditiveAsync(string name) { return Engine.LoadLevel(name, true); }
     }
 
@@ -165,7 +160,6 @@ namespace UnityEngine
             return Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number && e.TryGetInt32(out int v) ? v : defaultValue;
         }
 
-        public static float GetFloat(string key) { return GetFloat(key, 0); }
         public static float GetFloat(string key, float defaultValue)
         {
             return Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number ? e.GetSingle() : defaultValue;
@@ -181,14 +175,8 @@ namespace UnityEngine
     public static class Debug
     {
         internal static readonly List<string> messages = new List<string>();
-        internal static bool echo;
 
-        static void Write(string level, object message)
-        {
-            string line = level + message;
-            messages.Add(line);
-            if (echo) Console.WriteLine(line);
-        }
+        static void Write(string level, object message) { messages.Add(level + message); }
 
         public static void Log(object message) { Write(string.Empty, message); }
         public static void LogWarning(object message) { Write("Warning: ", message); }

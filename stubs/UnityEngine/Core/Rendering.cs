@@ -91,8 +91,6 @@ namespace UnityEngine
 
         public Material[] sharedMaterials { get { return m_Materials; } set { m_Materials = value; instances = null; } }
 
-        public Material sharedMaterial { get { return m_Materials.FirstOrDefault(); } set { sharedMaterials = new[] { value }; } }
-
         // Like Unity, the first access makes this renderer's own copies of its shared materials.
         public Material[] materials
         {
@@ -135,8 +133,6 @@ namespace UnityEngine
             }
         }
 
-        public void SetVertexCount(int count) { positionCount = count; }
-
         public void SetPosition(int index, Vector3 position)
         {
             if (index >= m_Positions.Count) positionCount = index + 1;
@@ -152,7 +148,6 @@ namespace UnityEngine
     {
         public int cullingMask = -1;
         public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
         public float fieldOfView = 60f;
 
         public static Camera main
@@ -228,7 +223,6 @@ namespace UnityEngine
         public Collider collider { get; internal set; }
         public Vector3 point { get; internal set; }
         public float distance { get; internal set; }
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
     }
 
     public static class Physics

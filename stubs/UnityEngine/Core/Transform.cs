@@ -81,8 +81,6 @@ namespace UnityEngine
 
         public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-
         public bool IsChildOf(Transform p)
         {
             for (Transform t = this; t != null; t = t.parentInternal) if (t == p) return true;
@@ -127,17 +125,11 @@ namespace UnityEngine
             set { m_LocalRotation = parentInternal == null ? value : Quaternion.Inverse(parentInternal.rotation) * value; }
         }
 
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-
         public Vector3 position
         {
             get { return parentInternal == null ? localPosition : parentInternal.TransformPoint(localPosition); }
             set { localPosition = parentInternal == null ? value : parentInternal.InverseTransformPoint(value); }
         }
-
-        public Vector3 forward { get { return rotation * Vector3.forward; } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
 
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -153,22 +145,12 @@ namespace UnityEngine
             return new Vector3(s.x == 0 ? 0 : v.x / s.x, s.y == 0 ? 0 : v.y / s.y, s.z == 0 ? 0 : v.z / s.z);
         }
 
-        public void Translate(Vector3 t) { position += rotation * t; }
-
-        public void Rotate(Vector3 euler) { m_LocalRotation = m_LocalRotation * Quaternion.Euler(euler); }
-
-        public void LookAt(Vector3 target)
-        {
-            Vector3 d = target - position;
-            if (d.sqrMagnitude > 0) rotation = Quaternion.LookRotation(d);
-        }
-
         internal static Vector3 Mul(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
     }
 
     public enum DrivenTransformProperties
     {
-        None = 0, AnchoredPositionX = 2, AnchoredPositionY = 4, AnchoredPosition = 6,
+        AnchoredPosition = 6,
         SizeDeltaX = 4096, SizeDeltaY = 8192, SizeDelta = 12288
     }
 

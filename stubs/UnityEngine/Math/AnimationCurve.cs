@@ -31,8 +31,6 @@ namespace UnityEngine
 
         public int length { get { return m_Keys.Count; } }
 
-        public Keyframe this[int index] { get { return m_Keys[index]; } }
-
         // Returns the new key's index, or -1 when a key already exists at that time.
         public int AddKey(Keyframe key)
         {
@@ -42,29 +40,6 @@ namespace UnityEngine
             m_Keys.Insert(i, key);
             return i;
         }
-
-        // Adds a key whose tangents follow the neighbouring keys (flat at the curve's ends).
-        public int AddKey(float time, float value)
-        {
-            int index = AddKey(new Keyframe(time, value));
-            if (index >= 0) SmoothTangents(index, 0f);
-            return index;
-        }
-
-        public int MoveKey(int index, Keyframe key)
-        {
-            m_Keys.RemoveAt(index);
-            int i = AddKey(key);
-            if (i < 0)
-            {
-                // Another key already sits at that time: it is replaced, as in Unity.
-                for (i = 0; i < m_Keys.Count && m_Keys[i].time != key.time; i++) { }
-                m_Keys[i] = key;
-            }
-            return i;
-        }
-
-        public void RemoveKey(int index) { m_Keys.RemoveAt(index); }
 
         public float Evaluate(float time)
         {
@@ -97,47 +72,10 @@ namespace UnityEngine
             return h00 * k0.value + h10 * dt * k0.outTangent + h01 * k1.value + h11 * dt * k1.inTangent;
         }
 
-        // The weight argument is ignored: tangents become the slope between the neighbouring keys.
-        public void SmoothTangents(int index, float weight)
-        {
-            Keyframe key = m_Keys[index];
-            float tangent = 0f;
-            if (index > 0 && index < m_Keys.Count - 1)
-            {
-                Keyframe prev = m_Keys[index - 1];
-                Keyframe next = m_Keys[index + 1];
-                float dt = next.time - prev.time;
-                if (dt > 0f) tangent = (next.value - prev.value) / dt;
-            }
-            key.inTangent = tangent;
-            key.outTangent = tangent;
-            m_Keys[index] = key;
-        }
-
         private void SortKeys()
         {
             // OrderBy is stable, so keys sharing a time keep their order.
             m_Keys = m_Keys.OrderBy(k => k.time).ToList();
-        }
-
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
-            float slope = (valueEnd - valueStart) / (timeEnd - timeStart);
-            return new AnimationCurve(
-                new Keyframe(timeStart, valueStart, 0f, slope),
-                new Keyframe(timeEnd, valueEnd, slope, 0f));
-        }
-
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value)
-        {
-            return new AnimationCurve(new Keyframe(timeStart, value), new Keyframe(timeEnd, value));
-        }
-
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
-            return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
         }
     }
 }

@@ -12,7 +12,6 @@ namespace UnityEngine.UI
         Layout = 1,
         PostLayout = 2,
         PreRender = 3,
-        LatePreRender = 4,
         MaxUpdateValue = 5
     }
 
@@ -62,8 +61,6 @@ namespace UnityEngine.UI
         }
 
         public static bool IsRebuildingLayout() { return s_PerformingLayout; }
-
-        public static bool IsRebuildingGraphics() { return s_PerformingGraphics; }
 
         static void Schedule()
         {

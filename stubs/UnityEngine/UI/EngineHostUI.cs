@@ -39,13 +39,6 @@ namespace UnityEngine
             return true;
         }
 
-        // Clicks the topmost raycast-target graphic under a screen point (overlay canvases).
-        public static bool ClickAt(Vector2 screenPosition)
-        {
-            List<Graphic> hits = EventSystem.RaycastAll(screenPosition);
-            return hits.Count > 0 && Click(hits[0].gameObject);
-        }
-
         // Types into a field as a user would: focus, the whole text at once (onValueChanged), then
         // the end of the edit (onEndEdit). False when the field cannot be edited.
         public static bool Type(InputField field, string text)
@@ -73,11 +66,6 @@ namespace UnityEngine
         public static IReadOnlyList<UIVertex> GetVertices(Graphic graphic)
         {
             return graphic.m_LastVertices.AsReadOnly();
-        }
-
-        public static IReadOnlyList<UIVertex> GetVertices(VertexHelper vertexHelper)
-        {
-            return vertexHelper.m_Vertices.AsReadOnly();
         }
 
         // The tint cross-fades gave the graphic (Unity keeps it in the CanvasRenderer); it is drawn

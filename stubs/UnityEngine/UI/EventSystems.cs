@@ -17,11 +17,8 @@ namespace UnityEngine.EventSystems
         public virtual bool IsActive() { return isActiveAndEnabled; }
 
         protected virtual void OnRectTransformDimensionsChange() { }
-        protected virtual void OnBeforeTransformParentChanged() { }
         protected virtual void OnTransformParentChanged() { }
         protected virtual void OnDidApplyAnimationProperties() { }
-        protected virtual void OnCanvasGroupChanged() { }
-        protected virtual void OnCanvasHierarchyChanged() { }
 
         public bool IsDestroyed() { return this == null; }
     }
@@ -56,8 +53,6 @@ namespace UnityEngine.EventSystems
             s_EventSystems.Remove(this);
             base.OnDisable();
         }
-
-        public bool IsPointerOverGameObject() { return IsPointerOverGameObject(-1); }
 
         // The touch with that finger id when there is one, else the mouse.
         public bool IsPointerOverGameObject(int pointerId)
@@ -110,7 +105,7 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
+        public enum InputButton { Left = 0 }
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 

@@ -33,18 +33,11 @@ namespace UnityEngine.UI
         internal readonly List<UIVertex> m_Vertices = new List<UIVertex>();
         internal readonly List<int> m_Indices = new List<int>();
 
-        public int currentVertCount { get { return m_Vertices.Count; } }
-        public int currentIndexCount { get { return m_Indices.Count; } }
-
         public void Clear()
         {
             m_Vertices.Clear();
             m_Indices.Clear();
         }
-
-        public void PopulateUIVertex(ref UIVertex vertex, int i) { vertex = m_Vertices[i]; }
-
-        public void SetUIVertex(UIVertex vertex, int i) { m_Vertices[i] = vertex; }
 
         public void AddVert(Vector3 position, Color color, Vector2 uv0)
         {
@@ -54,8 +47,6 @@ namespace UnityEngine.UI
             v.uv0 = uv0;
             m_Vertices.Add(v);
         }
-
-        public void AddVert(UIVertex v) { m_Vertices.Add(v); }
 
         public void AddTriangle(int idx0, int idx1, int idx2)
         {

@@ -127,11 +127,6 @@ namespace UnityEngine.UI
             CanvasUpdateRegistry.TryRegisterCanvasElementForLayoutRebuild(new LayoutRebuilder(root));
         }
 
-        public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot)
-        {
-            RebuildNow(layoutRoot);
-        }
-
         static bool HasActive<T>(RectTransform rect) where T : class
         {
             foreach (T c in rect.GetComponents<T>())

@@ -56,8 +56,6 @@ namespace UnityEngine.UI
 
         protected override void OnDidApplyAnimationProperties() { SetDirty(); }
 
-        protected override void OnBeforeTransformParentChanged() { SetDirty(); }
-
         protected void SetDirty()
         {
             if (!IsActive()) return;

@@ -86,13 +86,6 @@ namespace UnityEngine.UI
             m_TotalFlexibleSize[axis] = totalFlexible;
         }
 
-        // pos is measured from the left edge (axis 0) or the top edge (axis 1) of this rect.
-        protected void SetChildAlongAxis(RectTransform rect, int axis, float pos)
-        {
-            if (rect == null) return;
-            SetChildAlongAxis(rect, axis, pos, rect.sizeDelta[axis]);
-        }
-
         protected void SetChildAlongAxis(RectTransform rect, int axis, float pos, float size)
         {
             if (rect == null) return;

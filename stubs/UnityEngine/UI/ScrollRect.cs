@@ -12,7 +12,7 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public class ScrollRect : UIBehaviour, ICanvasElement, ILayoutElement, ILayoutGroup
     {
-        public enum MovementType { Unrestricted, Elastic, Clamped }
+        public enum MovementType { Unrestricted, Elastic }
 
         [Serializable]
         public class ScrollRectEvent : UnityEvent<Vector2> { }
@@ -38,23 +38,8 @@ namespace UnityEngine.UI
         protected ScrollRect() { }
 
         public RectTransform content { get { return m_Content; } set { m_Content = value; } }
-        public bool horizontal { get { return m_Horizontal; } set { m_Horizontal = value; } }
-        public bool vertical { get { return m_Vertical; } set { m_Vertical = value; } }
-        public MovementType movementType { get { return m_MovementType; } set { m_MovementType = value; } }
-        public RectTransform viewport { get { return m_Viewport; } set { m_Viewport = value; SetDirty(); } }
         public ScrollRectEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
         public Vector2 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
-
-        public Scrollbar horizontalScrollbar
-        {
-            get { return m_HorizontalScrollbar; }
-            set
-            {
-                if (m_HorizontalScrollbar) m_HorizontalScrollbar.onValueChanged.RemoveListener(SetHorizontalNormalizedPosition);
-                m_HorizontalScrollbar = value;
-                if (m_HorizontalScrollbar && isActiveAndEnabled) m_HorizontalScrollbar.onValueChanged.AddListener(SetHorizontalNormalizedPosition);
-            }
-        }
 
         public Scrollbar verticalScrollbar
         {
@@ -128,8 +113,6 @@ namespace UnityEngine.UI
                 UpdateBounds();
             }
         }
-
-        public virtual void StopMovement() { m_Velocity = Vector2.zero; }
 
         public virtual void OnBeginDrag(PointerEventData eventData)
         {

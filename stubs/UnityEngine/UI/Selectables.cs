@@ -54,7 +54,7 @@ namespace UnityEngine.UI
     [AddComponentMenu("UI/Selectable", 70)]
     public class Selectable : UIBehaviour
     {
-        public enum Transition { None, ColorTint, SpriteSwap, Animation }
+        public enum Transition { ColorTint }
 
         protected enum SelectionState { Normal, Highlighted, Pressed, Disabled }
 
@@ -132,8 +132,6 @@ namespace UnityEngine.UI
         }
 
         protected override void OnDidApplyAnimationProperties() { OnSetProperty(); }
-
-        protected override void OnCanvasGroupChanged() { OnSetProperty(); }
 
         private void OnSetProperty() { DoStateTransition(currentSelectionState, false); }
 
@@ -354,7 +352,6 @@ namespace UnityEngine.UI
         protected Scrollbar() { }
 
         public RectTransform handleRect { get { return m_HandleRect; } set { m_HandleRect = value; UpdateVisuals(); } }
-        public Direction direction { get { return m_Direction; } set { m_Direction = value; UpdateVisuals(); } }
         public ScrollEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 
         public float value

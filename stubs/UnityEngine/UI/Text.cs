@@ -54,14 +54,7 @@ namespace UnityEngine.UI
         public int fontSize { get { return m_FontSize; } set { Set(ref m_FontSize, value); } }
         public FontStyle fontStyle { get { return m_FontStyle; } set { Set(ref m_FontStyle, value); } }
         public TextAnchor alignment { get { return m_Alignment; } set { Set(ref m_Alignment, value); } }
-        public bool alignByGeometry { get { return m_AlignByGeometry; } set { Set(ref m_AlignByGeometry, value); } }
-        public bool supportRichText { get { return m_RichText; } set { Set(ref m_RichText, value); } }
         public bool resizeTextForBestFit { get { return m_BestFit; } set { Set(ref m_BestFit, value); } }
-        public int resizeTextMinSize { get { return m_MinSize; } set { Set(ref m_MinSize, value); } }
-        public int resizeTextMaxSize { get { return m_MaxSize; } set { Set(ref m_MaxSize, value); } }
-        public HorizontalWrapMode horizontalOverflow { get { return m_HorizontalOverflow; } set { Set(ref m_HorizontalOverflow, value); } }
-        public VerticalWrapMode verticalOverflow { get { return m_VerticalOverflow; } set { Set(ref m_VerticalOverflow, value); } }
-        public float lineSpacing { get { return m_LineSpacing; } set { Set(ref m_LineSpacing, value); } }
 
         void Set<T>(ref T field, T value) where T : struct
         {

@@ -11,12 +11,11 @@ namespace UnityEngine
 {
     public enum TextAnchor
     {
-        UpperLeft = 0, UpperCenter = 1, UpperRight = 2,
-        MiddleLeft = 3, MiddleCenter = 4, MiddleRight = 5,
-        LowerLeft = 6, LowerCenter = 7, LowerRight = 8
+        UpperLeft = 0,
+        MiddleLeft = 3, MiddleCenter = 4
     }
 
-    public enum FontStyle { Normal = 0, Bold = 1, Italic = 2, BoldAndItalic = 3 }
+    public enum FontStyle { Normal = 0, Bold = 1 }
 
     public enum HorizontalWrapMode { Wrap = 0, Overflow = 1 }
 
@@ -91,11 +90,7 @@ namespace UnityEngine
         }
 
         public IList<UIVertex> verts { get { return m_Verts; } }
-        public IList<UICharInfo> characters { get { return m_Characters; } }
         public IList<UILineInfo> lines { get { return m_Lines; } }
-        public int vertexCount { get { return m_Verts.Count; } }
-        public int characterCount { get { return m_Characters.Count; } }
-        public int characterCountVisible { get { return Math.Max(0, m_Characters.Count - 1); } }
         public int lineCount { get { return m_Lines.Count; } }
         public Rect rectExtents { get; private set; }
         public int fontSizeUsedForBestFit { get; private set; }
