@@ -153,6 +153,15 @@ public static partial class StartScene
         BuildQuiz(gui.transform);
         BuildChecklist(gui.transform);
         BuildNotes(gui.transform);
+
+        // Screen size changes reach the split-screen layout and the course list.
+        GameObject screen = Make("Screen", gui.transform, typeof(RectTransform));
+        SplitScreenManager split = Add<SplitScreenManager>(screen, ("editButton", gui.transform.Find("Home/Edit")), ("rightBarBack", gui.transform.Find("Viewer Info/Right Bar")));
+        ScreenAspectManager aspect = screen.AddComponent<ScreenAspectManager>();
+        AssetsScroll list = gui.GetComponentInChildren<AssetsScroll>(true);
+        aspect.screenSizeChanged.AddListener(split.OnScreenSizeChange);
+        aspect.screenSizeChanged.AddListener(list.OnScreenResize);
+        aspect.screenSizeChanged.AddListener(list.GetComponent<SetAssetScrollTarget>().OnScreenResize);
         return gui;
     }
 

@@ -469,19 +469,16 @@ public class UIFrameworkTests
         int passed = 0;
         UnityEvent pass = new UnityEvent();
         pass.AddListener(() => passed++);
+        // The app's screen manager has already reported the start's size, as a change from -1.
+        ScreenAspectManager m = ScreenAspectManager.instance;
+        m.screenSizeChanged.AddListener(widths.Add);
         Build(() =>
         {
-            GameObject g = Make("Screen", gui, typeof(RectTransform));
-            SplitScreenManager split = Add<SplitScreenManager>(g, ("editButton", Area("Edit", g.transform)), ("rightBarBack", Area("Back", g.transform)));
+            GameObject g = Make("Gates", gui, typeof(RectTransform));
             BasicSplitScreenEventGate open = Add<BasicSplitScreenEventGate>(g, ("gateClosedInSplitScreen", true), ("callback", pass));
             BasicSplitScreenEventGate shut = Add<BasicSplitScreenEventGate>(Area("Gate", g.transform).gameObject, ("callback", pass));
-            ScreenAspectManager m = Add<ScreenAspectManager>(g, ("screenSizeChanged", new ScreenAspectManager.ScreenSizeDidChangeEvent()));
-            m.screenSizeChanged.AddListener(widths.Add);
-            m.screenSizeChanged.AddListener(split.OnScreenSizeChange);
-            m.screenSizeChanged.AddListener(list.GetComponent<AssetsScroll>().OnScreenResize);
-            m.screenSizeChanged.AddListener(list.GetComponent<SetAssetScrollTarget>().OnScreenResize);
             m.screenSizeChanged.AddListener(w => { open.OnEventTriggered(); shut.OnEventTriggered(); });
-            return m;
+            return open;
         });
         Step();
         int quizRows = DataLoader.instance.GetTopics(DataLoader.Orderings.Quiz).Count;
@@ -501,8 +498,8 @@ public class UIFrameworkTests
         Step();
         SetScreen(1300, 750, 326);
         Step();
-        Assert.Equal(new[] { -1f, 2048, 1536 }, widths);
-        Assert.Equal(3, passed);
+        Assert.Equal(new[] { 2048f, 1536 }, widths);
+        Assert.Equal(2, passed);
     }
 
     // J14: the back key runs the newest back function (at start the onboarding's) without removing
