@@ -61,6 +61,14 @@ namespace UnityEngine
             foreach (int b in queuedDown) { down.Add(b); held.Add(b); }
             foreach (int b in queuedUp) { up.Add(b); held.Remove(b); }
             foreach (KeyCode k in queuedKeys) keysDown.Add(k);
+            // As Unity's default Input.simulateMouseWithTouches: the first touch moves the mouse and
+            // presses and releases button 0.
+            if (touches.Length > 0)
+            {
+                mousePosition = touches[0].position;
+                if (touches[0].phase == TouchPhase.Began && held.Add(0)) down.Add(0);
+                else if ((touches[0].phase == TouchPhase.Ended || touches[0].phase == TouchPhase.Canceled) && held.Remove(0)) up.Add(0);
+            }
             queuedDown.Clear();
             queuedUp.Clear();
             queuedKeys.Clear();
