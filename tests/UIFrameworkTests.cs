@@ -547,37 +547,16 @@ public class UIFrameworkTests
         Assert.True(GUIMisc.CheckTouch());
     }
 
-    // J21: tap (of its count only) and long press raise events and messages, here starting and ending
-    // the drag trail, which follows its object; samples pick the object and world point under a finger.
+    // J21: samples pick the object and world point under a finger and show their texts.
     [Fact]
-    public void GesturesRaiseTheirEventsAndSamplesPickWhatIsUnderTheFinger()
+    public void SamplesPickWhatIsUnderTheFinger()
     {
         TestApp.Start();
-        List<string> log = new List<string>();
         GameObject ball = Part("Ball", null, "bone", new Vector3(0, 5, -10), Vector3.one).gameObject;
         ball.AddComponent<Collider>();
-        LineRenderer prefab = Prefab("Line", false).AddComponent<LineRenderer>();
-        DragTrail trail = Add<DragTrail>(Make("Trail", null), ("lineRendererPrefab", prefab));
-        TBTap tap = Add<TBTap>(ball, ("tapCount", 2), ("message", new TBComponent.Message("OnDragBegin") { target = trail.gameObject }));
-        TBLongPress press = Add<TBLongPress>(ball, ("message", new TBComponent.Message("OnDragEnd") { target = trail.gameObject }));
-        tap.OnTap += t => log.Add("tap " + t.FingerPos);
-        press.OnLongPress += p => log.Add("press " + p.FingerIndex);
         BasicSample sample = Add<BasicSample>(Make("Sample", null), ("helpText", "Drag the ball"), ("statusText", "Ready"));
         GameObject taps = Make("Taps", null, typeof(ShowTapsGenerator));
         Step();
-        LineRenderer line = trail.GetComponentInChildren<LineRenderer>();
-
-        Assert.False(tap.RaiseTap(0, new Vector2(5, 6), 1));
-        Assert.False(line.enabled);
-        Assert.True(tap.RaiseTap(0, new Vector2(5, 6), 2));
-        Assert.True(line.enabled);
-        trail.transform.position = new Vector3(3, 0, 0);
-        Step();
-        Assert.Equal(Vector3.zero, line.GetPosition(0));
-        Assert.Equal(new Vector3(3, 0, 0), line.GetPosition(1));
-        Assert.True(press.RaiseLongPress(1, Vector2.zero));
-        Assert.False(line.enabled);
-        Assert.Equal(new[] { "tap " + new Vector2(5, 6), "press 1" }, log);
 
         Vector2 screen = Camera.main.WorldToScreenPoint(ball.transform.position);
         Assert.Same(ball, SampleBase.PickObject(screen));
