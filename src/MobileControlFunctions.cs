@@ -5,7 +5,8 @@ using UnityEngine.Events;
 /// Touch controls on the model. totalTouches is the most fingers down at once in the current
 /// gesture, so a pinch still counts as two fingers on the frame its last finger lifts. A quick
 /// two-finger tap on the model steps the selection from shown to faded to hidden and back, and
-/// reports the new state through onTapToFade (true shown, false faded, null hidden).
+/// reports the new state through onTapToFade (true shown, false faded, null hidden). Two fingers
+/// that start on the model pinch: the camera's distance follows the change in their spacing.
 /// </summary>
 public class MobileControlFunctions : MonoBehaviourSingleton<MobileControlFunctions>
 {
@@ -17,6 +18,8 @@ public class MobileControlFunctions : MonoBehaviourSingleton<MobileControlFuncti
     private int lastTouchCount;
     private float gestureStartTime;
     private bool noTap;
+    private bool onGUI;
+    private float lastSpacing;
 
     void Update()
     {
@@ -25,7 +28,7 @@ public class MobileControlFunctions : MonoBehaviourSingleton<MobileControlFuncti
         {
             // A new gesture; one that starts on the GUI, or moves, is no tap on the model.
             gestureStartTime = Time.time;
-            noTap = GUIMisc.CheckTouch();
+            noTap = onGUI = GUIMisc.CheckTouch();
         }
         totalTouches = Mathf.Max(totalTouches, count);
         foreach (Touch touch in Input.touches)
@@ -35,6 +38,16 @@ public class MobileControlFunctions : MonoBehaviourSingleton<MobileControlFuncti
                 noTap = true;
             }
         }
+
+        // Spreading the fingers to three times their spacing brings the camera to a third of its
+        // distance, within the camera's limits.
+        float spacing = count == 2 && !onGUI && Main_VB.instance.navigation ? (Input.touches[0].position - Input.touches[1].position).magnitude : 0;
+        if (spacing > 0 && lastSpacing > 0)
+        {
+            ObjectInspectionCamera cam = ObjectInspectionCamera.instance;
+            cam.distance = Mathf.Clamp(cam.distance * lastSpacing / spacing, cam.distanceMin, cam.distanceMax);
+        }
+        lastSpacing = spacing;
 
         if (count == 0)
         {

@@ -10,6 +10,7 @@ public class ObjectInspectionCamera : MonoBehaviourSingleton<ObjectInspectionCam
     public float y;
     public float distance = 17f;
     public float distanceMax = 17f;
+    public float distanceMin = 1f;
     public float initX;
     public float initY;
     public Vector3 pivotPosition;

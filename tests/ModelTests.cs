@@ -46,15 +46,37 @@ public class ModelTests
         Assert.True(EngineHost.RunUntil(() => GUIMisc.interactable));
     }
 
+    /// <summary>
+    /// One frame of fingers, with touches only (the mouse follows the first finger as in Unity).
+    /// </summary>
+    static void Fingers(TouchPhase phase, params Vector2[] at)
+    {
+        EngineHost.SetTouches(at.Select((p, i) => new Touch { fingerId = i, position = p, phase = phase, tapCount = 1 }).ToArray());
+        EngineHost.Step();
+    }
+
+    static void Pinch(float from, float to)
+    {
+        Fingers(TouchPhase.Began, new Vector2(1024 - from / 2, 1000), new Vector2(1024 + from / 2, 1000));
+        Fingers(TouchPhase.Moved, new Vector2(1024 - to / 2, 1000), new Vector2(1024 + to / 2, 1000));
+        Fingers(TouchPhase.Ended, new Vector2(1024 - to / 2, 1000), new Vector2(1024 + to / 2, 1000));
+        Fingers(TouchPhase.Ended);
+        EngineHost.Step();
+    }
+
     [Fact]
-    public void ClickSelectsDoubleClickFramesDragOrbitsAndMiddleDragPans()
+    public void TapOrClickSelectsDoubleClickFramesDragOrbitsMiddleDragPansAndPinchZooms()
     {
         StartModel();
         SelectionFunctions selection = SelectionFunctions.instance;
         ObjectInspectionCamera cam = ObjectInspectionCamera.instance;
         Color skullColor = Part("Skull#bone~000101").material.color;
 
-        ClickAt(ScreenOf("Skull#bone~000101"), 30);
+        Fingers(TouchPhase.Began, ScreenOf("Skull#bone~000101"));
+        Fingers(TouchPhase.Ended, ScreenOf("Skull#bone~000101"));
+        Fingers(TouchPhase.Ended);
+        EngineHost.Step(30);
+        Assert.True(EngineHost.RunUntil(() => GUIMisc.interactable));
         Assert.Equal(new[] { "Skull#bone~000101" }, selection.selectedObjects.Select(o => o.name));
         Assert.Equal(highlight, Part("Skull#bone~000101").material.color);
         ClickAt(new Vector2(1500, 1300), 30);
@@ -97,7 +119,7 @@ public class ModelTests
         Assert.Equal(5f, cam.y, 3);
         Assert.Equal("Heart#organ~000002", selection.lastSelectedObject.name);
 
-        // The middle button pans the pivot with the pointer; so does a left drag in pan mode.
+        // The middle button pans the pivot with the pointer; so does a left drag with Pan on.
         Vector3 pivot = cam.pivotPosition;
         EngineHost.PressMouse(2);
         EngineHost.Step();
@@ -106,7 +128,7 @@ public class ModelTests
         EngineHost.ReleaseMouse(2);
         EngineHost.Step();
         Assert.True(cam.pivotPosition.x < pivot.x);
-        Main_VB.instance.TogglePan(true);
+        Assert.True(EngineHost.Click(GameObject.Find("ModelTools/Pan")));
         pivot = cam.pivotPosition;
         EngineHost.PressMouse(0);
         EngineHost.Step(8);
@@ -114,7 +136,8 @@ public class ModelTests
         EngineHost.Step();
         EngineHost.ReleaseMouse(0);
         EngineHost.Step();
-        Main_VB.instance.TogglePan(false);
+        Assert.True(EngineHost.RunUntil(() => GUIMisc.interactable));
+        Assert.True(EngineHost.Click(GameObject.Find("ModelTools/Pan")));
         Assert.True(cam.pivotPosition.y < pivot.y);
         Assert.Equal(10f, cam.x, 3);
 
@@ -128,14 +151,16 @@ public class ModelTests
         EngineHost.Step();
         Assert.Equal(0, MobileControlFunctions.instance.totalTouches);
 
-        // Framing by ID also turns to the part's viewing angle (from behind, as its centre lies
-        // behind the line that VisibilityFunctions draws at its height).
-        VisibilityFunctions.instance.ZoomObjectByID("000101");
-        EngineHost.Step(31);
-        Assert.Equal(180f, cam.x, 3);
-        Assert.Equal(0f, cam.y, 3);
-        Assert.Equal(17f * 1.4f / 6, cam.distance, 3);
-        Near(new Vector3(0, 8.5f, 0), cam.pivotPosition);
+
+        // Two fingers spreading bring the camera closer by their spacing's ratio, within 1 to 17.
+        Pinch(100, 400);
+        Assert.Equal(1f, cam.distance);
+        Pinch(1000, 50);
+        Assert.Equal(17f, cam.distance);
+        Pinch(200, 600);
+        Assert.Equal(17f / 3, cam.distance, 3);
+        Assert.Equal(17f / 3, (Main_VB.instance.mainCamera.transform.position - cam.pivotPosition).magnitude, 3);
+        Assert.Equal(10f, cam.x, 3);
     }
 
     [Fact]
@@ -187,24 +212,26 @@ public class ModelTests
         Assert.Equal("shown", State(skull));
         Assert.Equal(1f, skull.material.color.a);
 
-        // Hiding the others a second time undoes the first through the snapshot timeline.
-        buttons.ToggleHideOthers(true);
+        // Hide others turned off undoes it through the snapshot timeline.
+        GameObject hideOthers = GameObject.Find("HideOthers"), fadeOthers = GameObject.Find("FadeOthers");
+        Assert.True(EngineHost.Click(hideOthers));
         Assert.Equal(new[] { "hidden" }, Others());
-        buttons.ToggleHideOthers(true);
+        Assert.True(EngineHost.Click(hideOthers));
         EngineHost.Step(3);
         Assert.Equal(new[] { "shown" }, Others());
         Assert.Equal(highlight, skull.material.color);
-        // From hidden others, fading the others replays the faded snapshot.
-        buttons.ToggleHideOthers(true);
-        buttons.ToggleTransparentOthers(true);
+        // From hidden others, fading the others replays the faded snapshot; the group turns hide off.
+        Assert.True(EngineHost.Click(hideOthers));
+        Assert.True(EngineHost.Click(fadeOthers));
+        Assert.False(hideOthers.GetComponent<ToggleBase>().isOn);
         EngineHost.Step(3);
         Assert.Equal(new[] { "faded" }, Others());
         Assert.Equal("shown", State(skull));
-        buttons.ToggleTransparentOthers(false);
+        Assert.True(EngineHost.Click(fadeOthers));
         Assert.Equal(new[] { "shown" }, Others());
-        buttons.ToggleTransparentOthers(true);
+        Assert.True(EngineHost.Click(fadeOthers));
         Assert.Equal(new[] { "faded" }, Others());
-        GUIFunctions.ShowAll(string.Empty);
+        Assert.True(EngineHost.Click(GameObject.Find("ShowAll")));
         Assert.Equal(new[] { "shown" }, Others());
 
         // A quick two-finger tap steps the selection shown, faded, hidden, shown; the toggles follow.
@@ -220,17 +247,26 @@ public class ModelTests
             Assert.Equal(state == "hidden", hide.GetComponent<ToggleBase>().isOn);
         }
 
+        // Zoom frames the selected part by its ID, turned to its viewing angle (from behind, as its
+        // centre lies behind the line that VisibilityFunctions draws at its height).
+        ObjectInspectionCamera cam = ObjectInspectionCamera.instance;
+        Assert.True(EngineHost.Click(GameObject.Find("Zoom")));
+        EngineHost.Step(31);
+        Assert.Equal(180f, cam.x, 3);
+        Assert.Equal(0f, cam.y, 3);
+        Assert.Equal(17f * 1.4f / 6, cam.distance, 3);
+        Near(new Vector3(0, 8.5f, 0), cam.pivotPosition);
+        Assert.True(EngineHost.Click(GameObject.Find("ResetView")));
+        EngineHost.Step();
+        Assert.Equal(0f, cam.x);
+        Near(new Vector3(0, 5, -17), Main_VB.instance.mainCamera.transform.position);
+
         ClickAt(new Vector2(1500, 1300), 30);
         Assert.False(fade.GetComponent<ToggleBase>().interactable);
+        Assert.False(hideOthers.GetComponent<ToggleBase>().interactable);
+        Assert.False(GameObject.Find("Zoom").GetComponent<Button>().interactable);
         Assert.True(EngineHost.Click(GameObject.Find("MultiSelect")));
         Assert.True(SelectionFunctions.instance.multiSelectOn);
-
-        VisibilityFunctions.instance.ZoomObjectByID("000002");
-        EngineHost.Step(31);
-        GUIFunctions.ResetView(string.Empty);
-        EngineHost.Step();
-        Assert.Equal(0f, ObjectInspectionCamera.instance.x);
-        Near(new Vector3(0, 5, -17), Main_VB.instance.mainCamera.transform.position);
     }
 
     /// <summary>
@@ -292,12 +328,10 @@ public class ModelTests
     }
 
     [Fact]
-    public void PronunciationPlaysTheLinkedClipAndReportsItsEnd()
+    public void SoundToggleShowsForAPartWithAClipPlaysItAndTurnsOffAtItsEnd()
     {
-        TestApp.Start();
+        StartModel();
         PronunciationManager voice = PronunciationManager.instance;
-        int finished = 0;
-        voice.soundHasFinished.AddListener(() => finished++);
         Assert.True(voice.DoesSoundExistForObject("Skull#bone~000101"));
         Assert.True(voice.DoesSoundExistForObject("Skull#bone~000101 coronalA"));
         Assert.False(voice.DoesSoundExistForObject("Aorta#vessel~000003"));
@@ -307,17 +341,20 @@ public class ModelTests
         Assert.True(voice.DoesSoundExistForID("000203"));
         Assert.False(voice.DoesSoundFileExistForObject("Deltoid#muscle~000203"));
 
+        // The aorta, selected by the view, has no clip; the skull has one.
         AudioSource source = Main_VB.instance.mainCamera.GetComponent<AudioSource>();
-        voice.PlaySound("000101");
+        GameObject sound = GameObject.Find("ModelTools").transform.Find("Sound").gameObject;
+        Assert.False(sound.activeSelf);
+        ClickAt(ScreenOf("Skull#bone~000101"), 30);
+        Assert.True(EngineHost.Click(sound));
         Assert.True(source.isPlaying);
         Assert.Equal("blank", source.clip.name);
         EngineHost.Step(14);
-        Assert.Equal(0, finished);
+        Assert.True(sound.GetComponent<ToggleBase>().isOn);
         EngineHost.Step(2);
-        Assert.Equal(1, finished);
-        voice.PlaySound("000003");
-        EngineHost.Step();
         Assert.False(source.isPlaying);
-        Assert.Equal(1, finished);
+        Assert.False(sound.GetComponent<ToggleBase>().isOn);
+        ClickAt(ScreenOf("Deltoid#muscle~000203"), 30);
+        Assert.False(sound.activeSelf);
     }
 }
