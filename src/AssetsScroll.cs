@@ -635,13 +635,13 @@ public class AssetsScroll : LargeListScrollRect
         }
         else if (index < currIndex)
         {
-            // Going backwards compares against the previous system's start. Each match moves the
-            // system back by one until the index is past that start.
-            while (currSystem != 0 && index <= Singleton<DataLoader>.instance.GetSystem(currOrdering, currSystem - 1))
+            // Going backwards moves the system back by one while the index is before the current
+            // system's start.
+            while (currSystem != 0 && index < Singleton<DataLoader>.instance.GetSystem(currOrdering, currSystem))
             {
                 SetSystem(--currSystem);
             }
-            while (currSection != 0 && index <= Singleton<DataLoader>.instance.GetSection(currOrdering, currSection - 1))
+            while (currSection != 0 && index < Singleton<DataLoader>.instance.GetSection(currOrdering, currSection))
             {
                 SetSection(--currSection);
             }

@@ -137,6 +137,23 @@ public class CourseListTests
     }
 
     [Fact]
+    public void GoingBackToTheIndexBackwardsSelectsTheSystemOfTheTopRow()
+    {
+        TestApp.Start();
+        Tap("Muscular System");
+        Tap("The Deltoid");
+        TestApp.Settle();
+        for (int i = 0; i < 3; i++)
+        {
+            Assert.True(EngineHost.Click(GameObject.Find("Viewer Info/Previous")));
+            TestApp.Settle();
+        }
+        Back();
+        Assert.Equal("The Femur", Rows()[0]);
+        Assert.Equal(new[] { true, false, false }, Toggles("Systems Content").Select(t => t.isOn));
+    }
+
+    [Fact]
     public void ASearchAfterClearingStillRunsAndLeavingAnEmptySearchKeepsTheCourse()
     {
         TestApp.Start();
