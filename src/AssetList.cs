@@ -25,6 +25,19 @@ namespace AssetList
         }
     }
 
+    /// <summary>
+    /// A blank header row of a set height; the quiz list ends with these.
+    /// </summary>
+    public class Padding : Header
+    {
+        public float height;
+
+        public Padding(float height) : base(string.Empty)
+        {
+            this.height = height;
+        }
+    }
+
     public abstract class AssetListObjectLoadable : AssetListObject
     {
         private const string thumbnailFolder = "thumbnails/";

@@ -768,10 +768,11 @@ public class AssetsScroll : LargeListScrollRect
     private float GetHeaderSize(int index)
     {
         // The header's height is the preferred height of its name wrapped to the first child's
-        // width, plus a fixed 39. A name that wraps to 60 gives a header of 99.
-        return
-            headerTextGenerator.GetPreferredHeight((searchIsOn ? searchResults : Singleton<DataLoader>.instance.GetTopics(currOrdering))[index].name,
-                headerSettings) + 39;
+        // width, plus a fixed 39. A name that wraps to 60 gives a header of 99. A padding row
+        // has its own height.
+        AssetList.AssetListObject header = (searchIsOn ? searchResults : Singleton<DataLoader>.instance.GetTopics(currOrdering))[index];
+        return header is AssetList.Padding ? (header as AssetList.Padding).height :
+            headerTextGenerator.GetPreferredHeight(header.name, headerSettings) + 39;
     }
 
     public void OnScreenResize(float oldWidth)

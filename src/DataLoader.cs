@@ -126,7 +126,7 @@ public class DataLoader : Singleton<DataLoader>
         int rows = Mathf.CeilToInt(ScaleFactor.canvasSize.y / rowHeight);
         for (int i = 0; i < rows; i++)
         {
-            quizTopics.Add(new Header(string.Empty));
+            quizTopics.Add(new Padding(rowHeight));
         }
     }
 

@@ -5,9 +5,15 @@ using UnityEngine.UI;
 /// </summary>
 public class LargeListScrollRectElement : ScrollRectElement
 {
+    // The set height of a padding row, or -1 for a row as tall as its text.
+    private float height = -1;
+
+    public override float preferredHeight { get { return height >= 0 ? height : base.preferredHeight; } }
+
     public virtual void ResetWithContent(AssetList.AssetListObject obj, bool justText, bool useAsync = false)
     {
         text = obj.name;
+        height = obj is AssetList.Padding ? (obj as AssetList.Padding).height : -1;
     }
 
     /// <summary>

@@ -154,6 +154,29 @@ public class CourseListTests
     }
 
     [Fact]
+    public void TheQuizListReachesItsLastSectionInBothOrientations()
+    {
+        TestApp.Start();
+        Tap("Quiz");
+        Tap("Circulatory System");
+        Tap("Vessels");
+        Assert.Equal(new[] { "Vessels", "Vessels Quiz" }, Rows().Take(2));
+        Assert.True(Toggles("Sections")[1].isOn);
+
+        // In portrait the quiz tab opens at the section chosen in the units, and a system is
+        // reached again from the list's end.
+        EngineHost.SetScreen(1536, 2048, 264);
+        Tap("Units");
+        Tap("Circulatory System");
+        Tap("Vessels");
+        Tap("Quiz");
+        Assert.Equal(new[] { "Vessels", "Vessels Quiz" }, Rows().Take(2));
+        Scroll(400, 6);
+        Tap("Circulatory System");
+        Assert.Equal("The Heart", Rows()[0]);
+    }
+
+    [Fact]
     public void ASearchAfterClearingStillRunsAndLeavingAnEmptySearchKeepsTheCourse()
     {
         TestApp.Start();
