@@ -450,11 +450,15 @@ public class AssetsScroll : LargeListScrollRect
     private bool CheckResetSystemToggle(bool shouldReset)
     {
         // Only used once after leaving search. It re-selects the current system toggle without
-        // firing its listener, so scrolling does not jump.
+        // firing its listener, so scrolling does not jump, unless the list entered (favorites)
+        // has turned the selector off.
         if (searchWasOn && shouldReset)
         {
             searchWasOn = false;
-            GetSystemToggle(currSystem).SetNoCallback(true);
+            if (GetSystemToggle(currSystem).interactable)
+            {
+                GetSystemToggle(currSystem).SetNoCallback(true);
+            }
             return true;
         }
         return false;

@@ -134,6 +134,11 @@ public class CourseListTests
         // The sections bar emptied by scrolling is filled again, with the chosen system's sections only.
         Tap("Circulatory System");
         Assert.Equal(new[] { "The Heart", "Vessels" }, Toggles("Sections").Select(Label));
+
+        // Leaving search by the Favorites tab leaves no system selected.
+        EngineHost.Type(field, "aorta");
+        Tap("Favorites");
+        Assert.All(systems, t => Assert.False(t.isOn || t.interactable));
     }
 
     [Fact]
