@@ -450,11 +450,15 @@ public class AssetsScroll : LargeListScrollRect
     private bool CheckResetSystemToggle(bool shouldReset)
     {
         // Only used once after leaving search. It re-selects the current system toggle without
-        // firing its listener, so scrolling does not jump.
+        // firing its listener, so scrolling does not jump, unless the list entered (favorites)
+        // has turned the selector off.
         if (searchWasOn && shouldReset)
         {
             searchWasOn = false;
-            GetSystemToggle(currSystem).SetNoCallback(true);
+            if (GetSystemToggle(currSystem).interactable)
+            {
+                GetSystemToggle(currSystem).SetNoCallback(true);
+            }
             return true;
         }
         return false;
@@ -635,13 +639,13 @@ public class AssetsScroll : LargeListScrollRect
         }
         else if (index < currIndex)
         {
-            // Going backwards compares against the previous system's start. Each match moves the
-            // system back by one until the index is past that start.
-            while (currSystem != 0 && index <= Singleton<DataLoader>.instance.GetSystem(currOrdering, currSystem - 1))
+            // Going backwards moves the system back by one while the index is before the current
+            // system's start.
+            while (currSystem != 0 && index < Singleton<DataLoader>.instance.GetSystem(currOrdering, currSystem))
             {
                 SetSystem(--currSystem);
             }
-            while (currSection != 0 && index <= Singleton<DataLoader>.instance.GetSection(currOrdering, currSection - 1))
+            while (currSection != 0 && index < Singleton<DataLoader>.instance.GetSection(currOrdering, currSection))
             {
                 SetSection(--currSection);
             }
@@ -768,10 +772,11 @@ public class AssetsScroll : LargeListScrollRect
     private float GetHeaderSize(int index)
     {
         // The header's height is the preferred height of its name wrapped to the first child's
-        // width, plus a fixed 39. A name that wraps to 60 gives a header of 99.
-        return
-            headerTextGenerator.GetPreferredHeight((searchIsOn ? searchResults : Singleton<DataLoader>.instance.GetTopics(currOrdering))[index].name,
-                headerSettings) + 39;
+        // width, plus a fixed 39. A name that wraps to 60 gives a header of 99. A padding row
+        // has its own height.
+        AssetList.AssetListObject header = (searchIsOn ? searchResults : Singleton<DataLoader>.instance.GetTopics(currOrdering))[index];
+        return header is AssetList.Padding ? (header as AssetList.Padding).height :
+            headerTextGenerator.GetPreferredHeight(header.name, headerSettings) + 39;
     }
 
     public void OnScreenResize(float oldWidth)

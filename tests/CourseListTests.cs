@@ -134,6 +134,51 @@ public class CourseListTests
         // The sections bar emptied by scrolling is filled again, with the chosen system's sections only.
         Tap("Circulatory System");
         Assert.Equal(new[] { "The Heart", "Vessels" }, Toggles("Sections").Select(Label));
+
+        // Leaving search by the Favorites tab leaves no system selected.
+        EngineHost.Type(field, "aorta");
+        Tap("Favorites");
+        Assert.All(systems, t => Assert.False(t.isOn || t.interactable));
+    }
+
+    [Fact]
+    public void GoingBackToTheIndexBackwardsSelectsTheSystemOfTheTopRow()
+    {
+        TestApp.Start();
+        Tap("Muscular System");
+        Tap("The Deltoid");
+        TestApp.Settle();
+        for (int i = 0; i < 3; i++)
+        {
+            Assert.True(EngineHost.Click(GameObject.Find("Viewer Info/Previous")));
+            TestApp.Settle();
+        }
+        Back();
+        Assert.Equal("The Femur", Rows()[0]);
+        Assert.Equal(new[] { true, false, false }, Toggles("Systems Content").Select(t => t.isOn));
+    }
+
+    [Fact]
+    public void TheQuizListReachesItsLastSectionInBothOrientations()
+    {
+        TestApp.Start();
+        Tap("Quiz");
+        Tap("Circulatory System");
+        Tap("Vessels");
+        Assert.Equal(new[] { "Vessels", "Vessels Quiz" }, Rows().Take(2));
+        Assert.True(Toggles("Sections")[1].isOn);
+
+        // In portrait the quiz tab opens at the section chosen in the units, and a system is
+        // reached again from the list's end.
+        EngineHost.SetScreen(1536, 2048, 264);
+        Tap("Units");
+        Tap("Circulatory System");
+        Tap("Vessels");
+        Tap("Quiz");
+        Assert.Equal(new[] { "Vessels", "Vessels Quiz" }, Rows().Take(2));
+        Scroll(400, 6);
+        Tap("Circulatory System");
+        Assert.Equal("The Heart", Rows()[0]);
     }
 
     [Fact]
