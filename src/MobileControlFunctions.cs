@@ -40,12 +40,12 @@ public class MobileControlFunctions : MonoBehaviourSingleton<MobileControlFuncti
         }
 
         // Spreading the fingers to three times their spacing brings the camera to a third of its
-        // distance, within the camera's limits.
+        // distance, within the camera's limits (a part framed closer than distanceMin stays as close).
         float spacing = count == 2 && !onGUI && Main_VB.instance.navigation ? (Input.touches[0].position - Input.touches[1].position).magnitude : 0;
         if (spacing > 0 && lastSpacing > 0)
         {
             ObjectInspectionCamera cam = ObjectInspectionCamera.instance;
-            cam.distance = Mathf.Clamp(cam.distance * lastSpacing / spacing, cam.distanceMin, cam.distanceMax);
+            cam.distance = Mathf.Clamp(cam.distance * lastSpacing / spacing, Mathf.Min(cam.distanceMin, cam.distance), cam.distanceMax);
         }
         lastSpacing = spacing;
 
