@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -38,8 +39,21 @@ public class BasicUIAnimation : UIAnimation
         link.SetCurve(clip, GetHierarchy(link.transform), isIncoming, isTwoPhase && !forceSinglePhase);
     }
 
+    /// <summary>
+    /// Moves the panel in or out once the transition that plays has finished (a new one would cut
+    /// it short).
+    /// </summary>
     public void Animate(bool state)
     {
+        MonoBehaviourSingleton<UIAnimator>.instance.StartCoroutine(AnimateWhenFree(state));
+    }
+
+    private IEnumerator AnimateWhenFree(bool state)
+    {
+        while (MonoBehaviourSingleton<UIAnimator>.instance.isAnimating)
+        {
+            yield return null;
+        }
         MonoBehaviourSingleton<UIAnimator>.instance.AnimateTransition(this, state);
     }
 }

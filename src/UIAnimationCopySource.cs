@@ -34,7 +34,8 @@ public class UIAnimationCopySource : MonoBehaviour
 
     /// <summary>
     /// Replaces the open chapter with next: the viewer is emptied (with the loaded models when
-    /// unloadModels is set), next is loaded, and the panels swap when next shows in another one.
+    /// unloadModels is set), next is loaded, and the panels swap when next shows in another one,
+    /// once the transition that plays has finished (a new one would cut it short).
     /// </summary>
     public IEnumerator AnimateBetweenChildren(AssetList.Chapter next, bool unloadModels)
     {
@@ -45,6 +46,10 @@ public class UIAnimationCopySource : MonoBehaviour
         UIAnimation to = MonoBehaviourSingleton<UIAnimator>.instance.GetAnimation<UIAnimation>(next.animTarget);
         if (to != from)
         {
+            while (MonoBehaviourSingleton<UIAnimator>.instance.isAnimating)
+            {
+                yield return null;
+            }
             MonoBehaviourSingleton<UIAnimator>.instance.AnimateTransition(from, to);
         }
     }

@@ -1,3 +1,5 @@
+using System;
+using System.Buffers.Binary;
 using System.IO;
 using System.Linq;
 using AssetList;
@@ -73,6 +75,12 @@ public class ViewerTests
             GUIMisc.RegisterBackFunction(chapter.BackButtonFunctionality);
         }));
         Settle();
+    }
+
+    static (int, int) PngSize(string path)
+    {
+        byte[] b = File.ReadAllBytes(path);
+        return (BinaryPrimitives.ReadInt32BigEndian(b.AsSpan(16)), BinaryPrimitives.ReadInt32BigEndian(b.AsSpan(20)));
     }
 
     static void Swipe(float fromX, float toX)
@@ -229,10 +237,13 @@ public class ViewerTests
         Assert.False(tools.transform.parent.gameObject.activeSelf);
         Assert.Equal(0, tools.alpha);
         Press("Viewer Info/Right Bar/Tools Menu/Email");
-        Assert.Equal("mailto:?subject=A%20view%20from%20the%20anatomy%20app&body=Here%20is%20a%20view%20I%20wanted%20to%20share%20with%20you."
-            + "%0A%0AGet%20the%20app%20here%3A%20http%3A%2F%2Fgo.vendor.example%2Fanatomy-and-physiology-android", EngineHost.lastOpenedUrl);
+        var mail = EngineHost.javaCalls.Single(c => c.member == "startActivity").args[0];
+        var extras = EngineHost.javaCalls.Where(c => c.target == mail && c.member == "putExtra").ToDictionary(c => c.args[0], c => c.args[1]);
+        Assert.Equal("Here is a view I wanted to share with you.\n\nGet the app here: http://go.vendor.example/anatomy-and-physiology-android", extras["android.intent.extra.TEXT"]);
+        Assert.Equal("file://" + Path.Combine(data, "Shared view.png"), ((AndroidJavaObject)extras["android.intent.extra.STREAM"]).args.Single());
+        Assert.Equal((2048, 1536), PngSize(Path.Combine(data, "Shared view.png")));
         Press("Viewer Info/Right Bar/Tools Menu/Save");
-        Assert.Equal(17 + 2048 * 1536, new FileInfo(Assert.Single(Directory.GetFiles(data, "Screenshot *.pgm"))).Length);
+        Assert.Equal((2048, 1536), PngSize(Assert.Single(Directory.GetFiles(data, "Screenshot *.png"))));
         Back();
         Assert.True(Shown("Viewer Info/Right Bar/Main Buttons") && !Shown("Viewer Info/Right Bar/Tools Menu"));
         Assert.Equal(1, tools.alpha);
@@ -258,6 +269,21 @@ public class ViewerTests
         Assert.False(Field<Button>("moreMenuBackBtn").transform.parent.gameObject.activeSelf);
         Assert.True(LeftBarResizer.instance.leftBarToggleIsOn && LeftBarResizer.instance.gameObject.activeSelf);
         Assert.False(Shown("Help Bubbles/Help Bubble(Clone)") || Shown("Swipe Hint"));
+    }
+
+    [Fact]
+    public void MovieTapPlaysItsFileAndTheToolsMenuClosesToFullAlphaOnAMoveToA3DView()
+    {
+        Start();
+        Open(4);
+        Press(Field<Button>("movieScreen").gameObject);
+        Assert.Equal("bone_growth.mp4", EngineHost.lastPlayedMovie);
+        Press("Viewer Info/Right Bar/Main Buttons/Tools");
+        Next();
+        Assert.Equal("The Femur", title);
+        Assert.True(Shown("Viewer Info/Right Bar/Main Buttons") && !Shown("Viewer Info/Right Bar/Tools Menu"));
+        Assert.Equal(new[] { 1f, 1f }, Field<CanvasGroup[]>("mainButtons").Select(b => b.alpha));
+        Assert.True(Shown("Viewer/anatomyViewer/Content Box"));
     }
 
     [Fact]

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: legacy Animation (curves applied to fields and properties by name
-// for the clip's length), audio that "plays" for the clip's length, and WWW, which records requests
-// and sends nothing.
+// for the clip's length), audio that "plays" for the clip's length, full-screen movies, which record
+// the file asked for, and WWW, which records requests and sends nothing.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -131,6 +131,21 @@ namespace UnityEngine
             if (!isPlaying) return;
             played += Time.deltaTime;
             if (played >= m_Clip.length) isPlaying = false;
+        }
+    }
+
+    public enum FullScreenMovieControlMode { Full = 0 }
+
+    public enum FullScreenMovieScalingMode { AspectFit = 1 }
+
+    public static class Handheld
+    {
+        internal static string lastMovie;
+
+        public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode, FullScreenMovieScalingMode scalingMode)
+        {
+            lastMovie = path;
+            return true;
         }
     }
 

@@ -1,5 +1,6 @@
-// Stand-in for the Unity engine: time, input, screen, application, player prefs (kept in a file),
-// the debug log, layers and Resources (read from the project's Resources folder).
+// Stand-in for the Unity engine: time, input, screen, application (screenshots are blank images),
+// player prefs (kept in a file), the debug log, layers and Resources (read from the project's
+// Resources folder).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -124,6 +125,43 @@ namespace UnityEngine
 
         public static void OpenURL(string url) { lastUrl = url; }
         public static void Quit() { quitRequested = true; }
+
+        // As on a device: the name is under the app's data folder and the file is written as the
+        // frame ends. Nothing is rendered, so the PNG is a blank greyscale image of the screen's size.
+        public static void CaptureScreenshot(string filename)
+        {
+            string path = Path.Combine(persistentDataPath, filename);
+            int w = Screen.width, h = Screen.height;
+            Engine.endOfFrame.Add(() =>
+            {
+                MemoryStream pixels = new MemoryStream();
+                using (var z = new System.IO.Compression.ZLibStream(pixels, System.IO.Compression.CompressionLevel.Fastest))
+                    for (int y = 0; y < h; y++) z.Write(new byte[w + 1], 0, w + 1);
+                using (FileStream file = File.Create(path))
+                {
+                    file.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
+                    Chunk(file, "IHDR", BigEndian(w).Concat(BigEndian(h)).Concat(new byte[] { 8, 0, 0, 0, 0 }).ToArray());
+                    Chunk(file, "IDAT", pixels.ToArray());
+                    Chunk(file, "IEND", new byte[0]);
+                }
+            });
+        }
+
+        static byte[] BigEndian(int v) { return new[] { (byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v }; }
+
+        static void Chunk(Stream file, string type, byte[] data)
+        {
+            byte[] body = System.Text.Encoding.ASCII.GetBytes(type).Concat(data).ToArray();
+            uint crc = 0xFFFFFFFF;
+            foreach (byte b in body)
+            {
+                crc ^= b;
+                for (int k = 0; k < 8; k++) crc = (crc >> 1) ^ (0xEDB88320u & (uint)-(int)(crc & 1));
+            }
+            file.Write(BigEndian(data.Length), 0, 4);
+            file.Write(body, 0, body.Length);
+            file.Write(BigEndian((int)~crc), 0, 4);
+        }
 
         public static AsyncOperation LoadLevelAsync(int index) { return Engine.LoadLevel(index, false); }
         public static AsyncOperation LoadLevelAdditiveAsync(string name) { return Engine.LoadLevel(name, true); }
