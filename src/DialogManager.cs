@@ -6,7 +6,8 @@ using UnityEngine.UI;
 /// <summary>
 /// Shows the app's dialogs in the dialog panel, one at a time in the order they were asked for.
 /// Titles, messages and button labels are keys, localized unless the caller says otherwise, and a
-/// button's callback receives the label shown on it. A cancelable dialog closes on the back key.
+/// button's callback receives the label shown on it. A cancelable dialog closes on the back key;
+/// one that cannot be cancelled takes the key and stays.
 /// </summary>
 public class DialogManager : MonoBehaviourSingleton<DialogManager>
 {
@@ -142,10 +143,8 @@ public class DialogManager : MonoBehaviourSingleton<DialogManager>
         }
 
         panel.SetActive(true);
-        if (current.cancelable)
-        {
-            GUIMisc.RegisterBackFunction(Cancel);
-        }
+        // A dialog that cannot be cancelled takes the back key too, and stays.
+        GUIMisc.RegisterBackFunction(current.cancelable ? Cancel : (Action)delegate { });
     }
 
     private void Close(string label)
@@ -172,10 +171,7 @@ public class DialogManager : MonoBehaviourSingleton<DialogManager>
 
     private void Hide()
     {
-        if (current.cancelable)
-        {
-            GUIMisc.ClearBackFunction();
-        }
+        GUIMisc.ClearBackFunction();
         current = null;
         panel.SetActive(false);
     }

@@ -34,7 +34,8 @@ public class LineDrawer : MonoBehaviour
         {
             return false;
         }
-        currentLine.SetPosition(currentLine.positionCount, point);
+        currentLine.positionCount++;
+        currentLine.SetPosition(currentLine.positionCount - 1, point);
         return true;
     }
 
@@ -47,6 +48,7 @@ public class LineDrawer : MonoBehaviour
         LineRenderer line = new GameObject("Line").AddComponent<LineRenderer>();
         line.transform.SetParent(canvas, false);
         line.SetWidth(lineWidth, lineWidth);
+        line.positionCount = points.Length;
         for (int i = 0; i < points.Length; ++i)
         {
             line.SetPosition(i, points[i]);

@@ -77,7 +77,7 @@ public static class UICanvas
     // Empties the back-function stack, which is static and keeps what earlier tests left.
     public static void ClearBackFunctions()
     {
-        ((Stack<Action>)typeof(GUIMisc).GetField("overrideBackButtonFunctionality", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+        ((Stack<Action>)typeof(GUIMisc).GetField("overrideBackButtonFunctionality", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null))?.Clear();
     }
 
     public static void Settle()

@@ -503,15 +503,19 @@ public class UIFrameworkTests
     }
 
     // J14: the back key runs the newest back function (at start the onboarding's) without removing
-    // it; with none it asks to quit, and only the localized yes quits.
+    // it; a dialog that cannot be cancelled takes it and stays; with none it asks to quit, and only
+    // the localized yes quits.
     [Fact]
     public void BackKeyRunsTheTopFunctionOrAsksToQuit()
     {
+        ClearBackFunctions();
         TestApp.Start();
         void Back() { PressKey(KeyCode.Escape); Step(); }
         void Answer(string label) { Click(GameObject.Find("Buttons").GetComponentsInChildren<Button>().Single(b => b.GetComponentInChildren<Text>().text == label).gameObject); }
         Back();
         Assert.Null(GameObject.Find("Onboarding"));
+        Back();
+        Assert.Equal("Enter your email address to receive news and updates.", GameObject.Find("Message").GetComponent<Text>().text);
         Click(GameObject.Find("Buttons").GetComponentInChildren<Button>().gameObject);
         ClearBackFunctions();
         List<string> ran = new List<string>();

@@ -119,7 +119,8 @@ namespace UnityEngine
 
     public class LineRenderer : Renderer
     {
-        [SerializeField] private List<Vector3> m_Positions = new List<Vector3>();
+        // As in Unity, a new line has two points.
+        [SerializeField] private List<Vector3> m_Positions = new List<Vector3> { Vector3.zero, new Vector3(0, 0, 1) };
         public float startWidth { get; set; }
         public float endWidth { get; set; }
 
@@ -135,8 +136,8 @@ namespace UnityEngine
 
         public void SetPosition(int index, Vector3 position)
         {
-            if (index >= m_Positions.Count) positionCount = index + 1;
-            m_Positions[index] = position;
+            if (index < 0 || index >= m_Positions.Count) Debug.LogError("LineRenderer.SetPosition index out of bounds!");
+            else m_Positions[index] = position;
         }
 
         public Vector3 GetPosition(int index) { return m_Positions[index]; }
