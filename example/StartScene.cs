@@ -4,9 +4,9 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
-/// The host's part of the start: the first scene as Unity would load it, the main level (2) and a
-/// small placeholder for the full_body anatomy scene. The GUI's screens are built in the other
-/// StartScene files.
+/// The host's part of the start: the first scene as Unity would load it, the main level (2) and
+/// small placeholders for the full_body and heart anatomy scenes (and their "_no_tangents" variants,
+/// which non-retina screens load). The GUI's screens are built in the other StartScene files.
 /// </summary>
 public static partial class StartScene
 {
@@ -79,16 +79,21 @@ public static partial class StartScene
     }
 
     /// <summary>
-    /// Sets the screen, the level loaders and the first scene, as the player does at launch.
+    /// Sets the screen (a 2048x1536 tablet unless given), the level loaders and the first scene, as
+    /// the player does at launch.
     /// </summary>
-    public static void Launch(string persistentDataPath)
+    public static void Launch(string persistentDataPath, int width = 2048, int height = 1536, float dpi = 264)
     {
         EngineHost.Reset(persistentDataPath);
-        EngineHost.SetScreen(2048, 1536, 264);
+        EngineHost.SetScreen(width, height, dpi);
         // UIAnimator hides its panels in Awake, so the scripts on them wake first.
         EngineHost.SetExecutionOrder(typeof(UIAnimator), 100);
         EngineHost.RegisterLevel(2, () => Make("Occlusion Area", null));
-        EngineHost.RegisterLevel("full_body", BuildAnatomy);
+        foreach (string variant in new[] { "", "_no_tangents" })
+        {
+            EngineHost.RegisterLevel("full_body" + variant, BuildAnatomy);
+            EngineHost.RegisterLevel("heart" + variant, BuildHeart);
+        }
         EngineHost.LoadScene(BuildFirstScene);
     }
 
@@ -129,7 +134,7 @@ public static partial class StartScene
     public static GameObject BuildGUI()
     {
         GameObject gui = Make("GUI", null, typeof(RectTransform), typeof(Canvas));
-        gui.AddComponent<ScaleFactor>();
+        Add<ScaleFactor>(gui, ("phoneScaleFactor", 1.5f), ("largePhoneScaleFactor", 2.5f), ("smallPhoneScaleFactor", 1f));
         gui.AddComponent<GUIMisc>();
         gui.AddComponent<Animation>().clip = new AnimationClip();
         gui.AddComponent<UIAnimator>();
@@ -142,11 +147,18 @@ public static partial class StartScene
             ("inputField", input), ("placeholderText", input.placeholder as Text), ("buttonContainer", Make("Buttons", panel.transform, typeof(RectTransform)).transform),
             ("buttonPrefab", buttonPrefab));
 
-        GameObject onboarding = Make("Onboarding", gui.transform, typeof(RectTransform));
-        GameObject[] pages = { Make("Page 1", onboarding.transform, typeof(RectTransform)), Make("Page 2", onboarding.transform, typeof(RectTransform)) };
-        Add<OnboardingScreen>(onboarding, ("pages", pages));
+        GameObject onboarding = Place(Make("Onboarding", gui.transform, typeof(RectTransform)).transform, 0, 0, 1, 1).gameObject;
+        OnboardingScreen onboardingScreen = onboarding.AddComponent<OnboardingScreen>();
+        GameObject[] pages = new GameObject[2];
+        for (int i = 0; i < pages.Length; i++)
+        {
+            // Each page covers the screen; the button at its bottom right turns it.
+            pages[i] = Place(Make("Page " + (i + 1), onboarding.transform, typeof(RectTransform)).transform, 0, 0, 1, 1).gameObject;
+            Place(MakeButton("Next", pages[i].transform, "Next"), 0.85f, 0.02f, 0.98f, 0.1f).onClick.AddListener(onboardingScreen.NextPage);
+        }
+        EngineHost.Set(onboardingScreen, "pages", pages);
         onboarding.SetActive(false);
-        EngineHost.Set(gui.GetComponent<GUIMisc>(), "m_Onboarding", onboarding.GetComponent<OnboardingScreen>());
+        EngineHost.Set(gui.GetComponent<GUIMisc>(), "m_Onboarding", onboardingScreen);
 
         BuildHome(gui.transform);
         BuildViewer(gui.transform);
@@ -189,6 +201,16 @@ public static partial class StartScene
         Transform reproductive = Group("Reproductive System#dummy~000300", component);
         Part("Uterus#organ~000301", reproductive, "organ", new Vector3(0, 4.8f, 0.1f), new Vector3(0.4f, 0.4f, 0.3f));
         Part("Prostate#organ~000302", reproductive, "organ", new Vector3(0, 4.6f, 0.1f), new Vector3(0.2f, 0.2f, 0.2f));
+    }
+
+    /// <summary>
+    /// The heart placeholder: its chambers in front of the full_body heart.
+    /// </summary>
+    static void BuildHeart()
+    {
+        Transform heart = Group("Heart chambers#dummy~000900", null);
+        Part("Left ventricle#organ~000901", heart, "organ", new Vector3(0.35f, 6.15f, -0.3f), new Vector3(0.25f, 0.25f, 0.1f));
+        Part("Right ventricle#organ~000902", heart, "organ", new Vector3(0.05f, 6.15f, -0.3f), new Vector3(0.25f, 0.25f, 0.1f));
     }
 
     public static Transform Group(string name, Transform parent)

@@ -101,17 +101,23 @@ public static partial class StartScene
         {
             t.onValueChanged.AddListener(assets.TrackLastToggle);
         }
+        // The checklist and the list take turns, as SetAssetScrollTarget pairs them.
         checklist.onValueChanged.AddListener(animator.SetCheckState);
+        checklist.onValueChanged.AddListener(on => animator.SetChapterState(!on));
         edit.onValueChanged.AddListener(assets.ToggleFavoritesEditMode);
 
         // The sections bar: filled when a system is chosen, emptied when it leaves; it stays active
-        // to be filled again.
-        GameObject bar = Place(Add<BasicUIAnimation>(Make("Sections Bar", gui, typeof(RectTransform)), ("key", "sectionsBar"), ("m_KeepActive", true)),
-            0.29f, 0.1f, 0.5f, 0.92f).gameObject;
+        // to be filled again, resting off the screen's left edge, and slides its width right over
+        // the systems column. Its header (the system's label and icon) closes it.
+        GameObject bar = Place(Make("Sections Bar", gui, typeof(RectTransform), typeof(Image)).transform, -0.29f, 0.1f, 0, 0.92f).gameObject;
+        UIAnimationLinkBase slide = Add<UIAnimationLinkBase>(bar, ("targetComponentName", "RectTransform"), ("attribute", "m_AnchoredPosition.x"),
+            ("inValue", new UIAnimationLink.ValueData { type = UIAnimationLink.ValueType.FromObjectWidth }), ("outValue", new UIAnimationLink.ValueData()));
+        Add<BasicUIAnimation>(bar, ("key", "sectionsBar"), ("m_KeepActive", true), ("attributes", new List<UIAnimationLink> { slide }));
         GameObject sectionToggle = Make("Section Toggle", prefabs, typeof(RectTransform));
         sectionToggle.AddComponent<ToggleOverride>();
         MakeText("Label", sectionToggle.transform);
         Button barHeader = Top(MakeButton("Header", bar.transform).gameObject, 60).GetComponent<Button>();
+        barHeader.onClick.AddListener(() => UIAnimator.instance.AnimateTransition("sectionsBar", false));
         GameObject sections = Top(Make("Sections", bar.transform, typeof(RectTransform)), 0);
         bar.AddComponent<ToggleGroupOverride>();
         SectionsPopulator populator = Add<SectionsPopulator>(bar, ("headerBtn", barHeader), ("togglePrefab", sectionToggle), ("toggleHeight", 50f),

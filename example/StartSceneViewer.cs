@@ -44,7 +44,11 @@ public static partial class StartScene
         linkPrefab.AddComponent<ToggleOverride>();
 
         Transform imagePanel = viewerObject.transform.Find("imageViewer");
-        ToggleBase imageToggle = Place(Toggle("Image", imagePanel, viewer.ToggleImageFullscreen), 0.25f, 0.1f, 0.85f, 0.9f);
+        // Anchored at the canvas's top-left point, as its fullscreen link expects; at rest it spans
+        // 0.25-0.85 of a 1024x768 canvas's width and 0.1-0.9 of its height.
+        ToggleBase imageToggle = Place(Toggle("Image", imagePanel, viewer.ToggleImageFullscreen), 0, 1, 0, 1);
+        ((RectTransform)imageToggle.transform).anchoredPosition = new Vector2(563.2f, -384);
+        ((RectTransform)imageToggle.transform).sizeDelta = new Vector2(614.4f, 614.4f);
         Add<BasicUIAnimation>(imageToggle.gameObject, ("key", "image"), ("m_KeepActive", true),
             ("attributes", new List<UIAnimationLink> { imageToggle.gameObject.AddComponent<UIAnimationLinkFullscreen>() }));
         Button movieScreen = Place(MakeButton("Movie Screen", viewerObject.transform.Find("movieViewer")), 0.25f, 0.1f, 0.85f, 0.9f);
@@ -55,6 +59,8 @@ public static partial class StartScene
         ScrollRect scroll = Add<ScrollRect>(description.transform.parent.gameObject, ("m_Content", description.rectTransform));
         Button prev = Place(Btn("Previous", info.transform, viewer.GoToPreviousAsset), 0, 0, 0.1f, 0.08f);
         Button next = Place(Btn("Next", info.transform, viewer.GoToNextAsset), 0.1f, 0, 0.2f, 0.08f);
+        // No chapter is open yet to move from.
+        prev.interactable = false;
         Transform sectionComplete = Place(Make("Section Complete", info.transform, typeof(RectTransform)).transform, 0, 0.6f, 0.22f, 0.92f);
 
         ToggleBase leftBarToggle = Place(Toggle("Left Bar Toggle", info.transform, viewerAnimator.AnimateLeftBar), 0.22f, 0.92f, 0.26f, 1);
@@ -69,6 +75,7 @@ public static partial class StartScene
         BasicUIAnimation mainButtons = Panel("Main Buttons", "mainButtons", rightBar.transform, true);
         Button tools = Btn("Tools", mainButtons.transform, () => viewer.TransitionToButtonSet("buttonSet1"));
         Button more = Btn("More", mainButtons.transform, () => viewer.TransitionToButtonSet("buttonSet2"));
+        Toggle("Help", mainButtons.transform, on => HelpBubbleManager.instance.SetHelpBubbleGroupWithName("ViewGroup", on));
         List<CanvasGroup> groups = new List<CanvasGroup>();
         List<UIAnimationLinkReversible> fades = new List<UIAnimationLinkReversible>();
         foreach (Button b in new[] { tools, more })

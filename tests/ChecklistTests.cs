@@ -43,6 +43,8 @@ public class ChecklistTests
         string data = TestApp.NewDataPath();
         Start(data);
         Click("Tabs/Checklist");
+        // The list underneath takes no taps.
+        Assert.False(EngineHost.Click(GameObject.Find("Home/Assets/Content").transform.GetChild(2).gameObject));
         Assert.Equal("Skeletal System Review Checklist", Text("Checklist Title"));
         Assert.Equal("0 of 5 completed (0%)", total);
         Assert.Equal(new[] { "The Skeleton (0%)", "<b>Skull</b>: name the bones that protect the brain.", "Point to the long bones on the chart.",
@@ -65,11 +67,18 @@ public class ChecklistTests
         Assert.Equal(new[] { "Muscles of the Arm (0%)", "<b>Biceps</b>: tell what it bends.", "Muscles of the Shoulder (0%)", "<b>Deltoid</b>: tell how it lifts the arm." }, Rows());
 
         // After a restart, the viewer's to-checklist button at a section's end opens the checklist,
-        // with the checks back; a bullet's link opens its chapter.
+        // with the checks back; the units tab gives back the list, which takes taps; a bullet's
+        // link opens its chapter.
+        void ToChecklist()
+        {
+            Click(GameObject.Find("GUI").GetComponentsInChildren<Button>().First(b => b.GetComponentInChildren<Text>().text == "Skeleton Chart"));
+            Click("Viewer Info/Next");
+            Click("Viewer Info/Section Complete/To Checklist");
+        }
         Start(data);
-        Click(GameObject.Find("GUI").GetComponentsInChildren<Button>().First(b => b.GetComponentInChildren<Text>().text == "Skeleton Chart"));
-        Click("Viewer Info/Next");
-        Click("Viewer Info/Section Complete/To Checklist");
+        ToChecklist();
+        Click("Tabs/Units");
+        ToChecklist();
         Assert.True(GameObject.Find("Tabs/Checklist").GetComponent<ToggleBase>().isOn && HomeScreenAnimator.instance.currCheckState);
         Assert.Equal(new[] { true, false }, new[] { 1, 2 }.Select(i => Row(i).GetComponent<ToggleBase>().isOn));
         Assert.Equal("1 of 5 completed (20%)", total);

@@ -45,6 +45,8 @@ public class CourseListTests
         {
             EngineHost.Drag(list, new Vector2(0, y));
             EngineHost.Step();
+            // A drag is refused while the sections bar slides.
+            EngineHost.RunUntil(() => GUIMisc.interactable);
         }
     }
 
@@ -106,6 +108,14 @@ public class CourseListTests
         // The sections bar emptied by scrolling is filled again, with the chosen system's sections only.
         Tap("Circulatory System");
         Assert.Equal(new[] { "The Heart", "Vessels" }, Toggles("Sections").Select(Label));
+        // It covers the systems column; its header, the system's, closes it.
+        Vector3[] bar = new Vector3[4], column = new Vector3[4];
+        ((RectTransform)GameObject.Find("Sections Bar").transform).GetWorldCorners(bar);
+        ((RectTransform)GameObject.Find("Systems").transform).GetWorldCorners(column);
+        Assert.All(Enumerable.Range(0, 4), i => Assert.True((bar[i] - column[i]).magnitude < 0.01f));
+        Tap("Circulatory System", "Sections Bar");
+        Tap("Skeletal System");
+        Assert.Equal(new[] { "The Skeleton", "Bones of the Limbs" }, Toggles("Sections").Select(Label));
     }
 
     [Fact]
@@ -121,7 +131,7 @@ public class CourseListTests
         Assert.True(SectionsPopulator.instance.isPopulated);
 
         EngineHost.Type(field, "heart");
-        EngineHost.Step(2);
+        TestApp.Settle();
         Assert.Equal(new[] { "Chambers of the Heart", "The Heartbeat" }, Rows());
         Assert.All(systems, t => Assert.False(t.isOn || t.interactable));
         Assert.False(SectionsPopulator.instance.isPopulated);

@@ -32,18 +32,11 @@ public class QuizTests
     }
 
     /// <summary>
-    /// Starts the app with a placeholder of the heart scene (its chambers in front of the heart)
-    /// and declines the register dialog.
+    /// Starts the app and declines the register dialog.
     /// </summary>
     static void Start(string dataPath = null)
     {
         TestApp.Start(dataPath);
-        EngineHost.RegisterLevel("heart", () =>
-        {
-            Transform heart = StartScene.Group("Heart chambers#dummy~000900", null);
-            StartScene.Part("Left ventricle#organ~000901", heart, "organ", new Vector3(0.35f, 6.15f, -0.3f), new Vector3(0.25f, 0.25f, 0.1f));
-            StartScene.Part("Right ventricle#organ~000902", heart, "organ", new Vector3(0.05f, 6.15f, -0.3f), new Vector3(0.25f, 0.25f, 0.1f));
-        });
         if (DialogManager.instance.isShowing)
         {
             Press(GameObject.Find("Dialog/Panel/Buttons").GetComponentsInChildren<Text>().Single(t => t.text == "Don't ask again").gameObject);

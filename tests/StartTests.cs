@@ -21,6 +21,29 @@ public class StartTests
         Assert.True(GameObject.Find("Onboarding").activeSelf);
         Assert.True(DialogManager.instance.isShowing);
         Assert.Equal(0, Main_VB.instance.mainCamera.cullingMask);
+
+        // The tutorial's pages turn with their buttons; past the last it closes, seen.
+        Assert.True(EngineHost.Click(GameObject.Find("Onboarding/Page 1/Next")));
+        Assert.True(GameObject.Find("Onboarding/Page 1") == null && GameObject.Find("Onboarding/Page 2") != null);
+        Assert.True(EngineHost.Click(GameObject.Find("Onboarding/Page 2/Next")));
+        Assert.Null(GameObject.Find("Onboarding"));
+        Assert.Equal(1, PlayerPrefs.GetInt(OnboardingScreen.seenKey));
+    }
+
+    // J1, J18: a non-retina tablet loads the "_no_tangents" scenes; a phone gets the phone scale.
+    [Fact]
+    public void NonRetinaTabletLoadsItsScenesAndAPhoneGetsItsScale()
+    {
+        TestApp.Start(null, 1024, 768, 132);
+        Assert.Equal(18, SystemLoader.instance.activeStructures.Count);
+        Assert.True(EngineHost.Click(GameObject.Find("Systems Content").transform.GetChild(2).gameObject));
+        EngineHost.RunUntil(() => GUIMisc.interactable);
+        Assert.True(EngineHost.Click(GameObject.Find("Home/Assets/Content").GetComponentsInChildren<Text>().First(t => t.text == "Chambers of the Heart").gameObject));
+        Assert.True(EngineHost.RunUntil(() => SystemLoader.instance.isLoadComplete && GameObject.Find("Left ventricle#organ~000901") != null));
+
+        TestApp.Start(null, 1334, 750, 326);
+        Assert.Equal(new Vector2(1334, 750) / 1.5f, ScaleFactor.canvasSize);
+        Assert.Equal(4, DataLoader.instance.GetTopics(DataLoader.Orderings.Quiz).Count(t => t.name == string.Empty));
     }
 
     [Fact]

@@ -27,11 +27,11 @@ public static class TestApp
     }
 
     /// <summary>
-    /// Launches as the example does and runs frames until the anatomy has loaded.
+    /// Launches as the example does (on the given screen) and runs frames until the anatomy has loaded.
     /// </summary>
-    public static void Start(string dataPath = null)
+    public static void Start(string dataPath = null, int width = 2048, int height = 1536, float dpi = 264)
     {
-        StartScene.Launch(dataPath ?? NewDataPath());
+        StartScene.Launch(dataPath ?? NewDataPath(), width, height, dpi);
         Assert.True(EngineHost.RunUntil(() => SystemLoader.instance != null && SystemLoader.instance.isLoadComplete));
         EngineHost.Step(2);
     }

@@ -47,17 +47,11 @@ public class ViewerTests
     }
 
     /// <summary>
-    /// Starts the app with the placeholder of the heart scene and declines the register dialog.
+    /// Starts the app and declines the register dialog.
     /// </summary>
     static void Start(string dataPath = null)
     {
         TestApp.Start(dataPath);
-        EngineHost.RegisterLevel("heart", () =>
-        {
-            Transform heart = StartScene.Group("Heart chambers#dummy~000900", null);
-            StartScene.Part("Left ventricle#organ~000901", heart, "organ", new Vector3(0.3f, 6.2f, 0.2f), new Vector3(0.3f, 0.4f, 0.3f));
-            StartScene.Part("Right ventricle#organ~000902", heart, "organ", new Vector3(0.1f, 6.2f, 0.2f), new Vector3(0.3f, 0.4f, 0.3f));
-        });
         Answer("Don't ask again");
     }
 
@@ -90,6 +84,9 @@ public class ViewerTests
     public void TappedChapterOpensThenButtonsAndSwipesMoveThroughTheSections()
     {
         Start();
+        // Before any chapter, a swipe back on the home screen moves nothing.
+        Swipe(1800, 300);
+        Assert.True(Shown("Home"));
         Press(GameObject.Find("Home/Assets/Content").GetComponentsInChildren<Text>().First(t => t.text == "Bones of the Body").transform.parent.gameObject);
         Assert.Equal("Bones of the Body", title);
         Assert.Equal("The skeleton is the framework of bones that supports the body.\nAn adult has 206 bones.", description);
@@ -204,13 +201,17 @@ public class ViewerTests
         Open(2);
         Image image = Field<Image>("imageView");
         Assert.Equal("skeleton_chart", image.sprite.name);
+        Vector2 rest = image.rectTransform.sizeDelta;
         Press(image.gameObject);
-        Assert.Equal(ScaleFactor.canvasSize, image.rectTransform.sizeDelta);
+        // Fullscreen, the image covers the screen.
+        Vector3[] corners = new Vector3[4];
+        image.rectTransform.GetWorldCorners(corners);
+        Assert.Equal((Vector3.zero, new Vector3(2048, 1536)), (corners[0], corners[2]));
         Swipe(1800, 300);
         Assert.Equal("Skeleton Chart", title);
         Back();
         Assert.False(image.GetComponent<ToggleBase>().isOn);
-        Assert.Equal(Vector2.zero, image.rectTransform.sizeDelta);
+        Assert.Equal(rest, image.rectTransform.sizeDelta);
         Swipe(1800, 300);
         Assert.Equal("Bones of the Body", title);
 
@@ -237,6 +238,10 @@ public class ViewerTests
         Assert.True(Shown("Viewer Info/Right Bar/Main Buttons") && !Shown("Viewer Info/Right Bar/Tools Menu"));
         Assert.Equal(1, tools.alpha);
 
+        // The help control shows the viewer's tips.
+        Press("Viewer Info/Right Bar/Main Buttons/Help");
+        Assert.Equal("Share this view, save it or take notes", GameObject.Find("Help Bubbles/Help Bubble(Clone)/Text").GetComponent<Text>().text);
+        Assert.True(Shown("Swipe Hint"));
         Press("Viewer Info/Right Bar/Main Buttons/More");
         Press("Viewer Info/Right Bar/More Menu/News");
         Assert.Equal("http://go.vendor.example/anatomy-and-physiology-android-customer-page", EngineHost.lastOpenedUrl);
@@ -248,9 +253,6 @@ public class ViewerTests
         // Leaving for the quiz with the menu open, the left bar hidden and the tips shown.
         Press("Viewer Info/Left Bar Toggle");
         Assert.False(Shown("Viewer Info/Left Bar"));
-        HelpBubbleManager.instance.SetHelpBubbleGroupWithName("ViewGroup", true);
-        Assert.Equal("Share this view, save it or take notes", GameObject.Find("Help Bubbles/Help Bubble(Clone)/Text").GetComponent<Text>().text);
-        Assert.True(Shown("Swipe Hint"));
         Next();
         Press("Viewer Info/Section Complete/To Quiz");
         Assert.True(Shown("Quiz") && !Shown("Viewer/imageViewer"));
