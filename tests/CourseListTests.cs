@@ -147,6 +147,7 @@ public class CourseListTests
 
         // Leaving search by the Favorites tab leaves no system selected.
         EngineHost.Type(field, "aorta");
+        TestApp.Settle();
         Tap("Favorites");
         Assert.All(systems, t => Assert.False(t.isOn || t.interactable));
     }
