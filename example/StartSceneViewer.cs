@@ -21,14 +21,16 @@ public static partial class StartScene
         AssetViewerManager viewer = viewerObject.AddComponent<AssetViewerManager>();
         ViewerAnimator viewerAnimator = viewerObject.AddComponent<ViewerAnimator>();
 
-        // The shared info shows while any content panel does.
+        // The shared info shows while any content panel does, and the viewer hears swipes and drags
+        // (OnEnable/OnDisable) only then.
         GameObject info = Panel("Viewer Info", "viewerInfo", gui, false).gameObject;
+        viewer.enabled = false;
         foreach (string key in new[] { "anatomyViewer", "landmarkViewer", "imageViewer", "movieViewer" })
         {
             UIAnimationEvent.Entry enter = new UIAnimationEvent.Entry { eventID = UIAnimationEvent.Type.EnterStart };
             UIAnimationEvent.Entry exit = new UIAnimationEvent.Entry { eventID = UIAnimationEvent.Type.ExitStart };
-            enter.callback.AddListener(() => info.SetActive(true));
-            exit.callback.AddListener(() => info.SetActive(false));
+            enter.callback.AddListener(() => { info.SetActive(true); viewer.enabled = true; });
+            exit.callback.AddListener(() => { info.SetActive(false); viewer.enabled = false; });
             Add<UIAnimationEvent>(Panel(key, key, viewerObject.transform, false).gameObject, ("delegates", new List<UIAnimationEvent.Entry> { enter, exit }));
         }
         Transform anatomyPanel = viewerObject.transform.Find("anatomyViewer");

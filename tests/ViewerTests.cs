@@ -92,8 +92,9 @@ public class ViewerTests
     public void TappedChapterOpensThenButtonsAndSwipesMoveThroughTheSections()
     {
         Start();
-        // Before any chapter, a swipe back on the home screen moves nothing.
+        // Before any chapter, a swipe either way on the home screen moves nothing.
         Swipe(1800, 300);
+        Swipe(300, 1800);
         Assert.True(Shown("Home"));
         Press(GameObject.Find("Home/Assets/Content").GetComponentsInChildren<Text>().First(t => t.text == "Bones of the Body").transform.parent.gameObject);
         Assert.Equal("Bones of the Body", title);
@@ -128,7 +129,9 @@ public class ViewerTests
 
         Back();
         Assert.False(Shown("Viewer/imageViewer") || Shown("Viewer Info"));
-        Assert.True(Shown("Home"));
+        // Back home, a swipe no longer moves the viewer.
+        Swipe(300, 1800);
+        Assert.True(Shown("Home") && !Shown("Viewer Info"));
     }
 
     [Fact]
