@@ -77,7 +77,12 @@ public static partial class StartScene
         BasicUIAnimation mainButtons = Panel("Main Buttons", "mainButtons", rightBar.transform, true);
         Button tools = Btn("Tools", mainButtons.transform, () => viewer.TransitionToButtonSet("buttonSet1"));
         Button more = Btn("More", mainButtons.transform, () => viewer.TransitionToButtonSet("buttonSet2"));
-        Toggle("Help", mainButtons.transform, on => HelpBubbleManager.instance.SetHelpBubbleGroupWithName("ViewGroup", on));
+        ToggleBase help = Toggle("Help", mainButtons.transform, on => HelpBubbleManager.instance.SetHelpBubbleGroupWithName("ViewGroup", on));
+        // The tips go, and the control turns off, as their content panel leaves.
+        foreach (UIAnimationEvent panelEvents in viewerObject.GetComponentsInChildren<UIAnimationEvent>(true))
+        {
+            panelEvents.AddListener(UIAnimationEvent.Type.ExitStart, () => help.isOn = false);
+        }
         List<CanvasGroup> groups = new List<CanvasGroup>();
         List<UIAnimationLinkReversible> fades = new List<UIAnimationLinkReversible>();
         foreach (Button b in new[] { tools, more })

@@ -253,7 +253,8 @@ public class ViewerTests
         Assert.Equal(1, tools.alpha);
 
         // The help control shows the viewer's tips.
-        Press("Viewer Info/Right Bar/Main Buttons/Help");
+        ToggleBase help = GameObject.Find("Viewer Info/Right Bar/Main Buttons/Help").GetComponent<ToggleBase>();
+        Press(help.gameObject);
         Assert.Equal("Share this view, save it or take notes", GameObject.Find("Help Bubbles/Help Bubble(Clone)/Text").GetComponent<Text>().text);
         Assert.True(Shown("Swipe Hint"));
         Press("Viewer Info/Right Bar/Main Buttons/More");
@@ -274,6 +275,7 @@ public class ViewerTests
         Assert.False(Field<Button>("moreMenuBackBtn").transform.parent.gameObject.activeSelf);
         Assert.True(LeftBarResizer.instance.leftBarToggleIsOn && LeftBarResizer.instance.gameObject.activeSelf);
         Assert.False(Shown("Help Bubbles/Help Bubble(Clone)") || Shown("Swipe Hint"));
+        Assert.False(help.isOn);
     }
 
     [Fact]
