@@ -18,6 +18,12 @@ public class UIAnimator : MonoBehaviourSingleton<UIAnimator>
 	
 	private Animation								anim;
 	
+	/// <summary>
+	/// Transitions are numbered as they start; one cut short by a newer one skips its cleanup.
+	/// </summary>
+	private int										transitions;
+	private HashSet<int>							cutShort = new HashSet<int>();
+	
 	public bool isAnimating							{ get { return anim.isPlaying;} }
 	
 	delegate UIAnimation GetAnim (out bool exists);
@@ -54,7 +60,7 @@ public class UIAnimator : MonoBehaviourSingleton<UIAnimator>
 	
 	public float GetTimePerFrame()
 	{
-		return anim.clip.length / anim.clip.frameRate;
+		return 1f / anim.clip.frameRate;
 	}
 	
 	/// <summary>
@@ -253,7 +259,9 @@ public class UIAnimator : MonoBehaviourSingleton<UIAnimator>
 		if(anim.isPlaying)
 		{	
 			anim.Stop();
+			cutShort.Add(transitions);
 		}
+		transitions++;
 		
 		anim.clip.ClearCurves();
 		
@@ -341,8 +349,10 @@ public class UIAnimator : MonoBehaviourSingleton<UIAnimator>
 	
 	IEnumerator OnAnimationComplete(UIAnimation outObject, UIAnimation inObject)
 	{
+		int transition = transitions;
+		
 		// Polls each frame until the clip stops; a new transition restarts the clip, so an older
-		// wait keeps going until that one also finishes.
+		// wait keeps going until that one also finishes, and one cut short then skips its cleanup.
 		while(anim.isPlaying)
 		{
 			yield return null;	
@@ -350,7 +360,10 @@ public class UIAnimator : MonoBehaviourSingleton<UIAnimator>
 		
 		GUIMisc.interactable = true;
 		
-		CleanupAnimation(outObject, inObject);
+		if(!cutShort.Remove(transition))
+		{
+			CleanupAnimation(outObject, inObject);
+		}
 	}
 	
 #endregion

@@ -57,6 +57,16 @@ public class UIFrameworkTests
         Assert.Equal(new[] { "Panel ExitEnd", "Panel Done", "Box EnterEnd", "Box Done", "complete" }, log.Skip(4));
         Assert.False(panel.gameObject.activeSelf);
         Assert.True(box.gameObject.activeSelf);
+
+        // Reversed again midway: the cut transition neither hides the box brought back nor completes.
+        log.Clear();
+        UIAnimator.instance.AnimateTransition(box, panel);
+        Step(3);
+        UIAnimator.instance.AnimateTransition(panel, box);
+        Settle();
+        Assert.Equal(new[] { "Panel ExitEnd", "Panel Done", "Box EnterEnd", "Box Done", "complete" }, log.Skip(8));
+        Assert.False(panel.gameObject.activeSelf);
+        Assert.True(box.gameObject.activeSelf);
     }
 
     // J17: alone, a two-phase panel takes the whole clip and keepActive keeps it shown; a parked
@@ -221,6 +231,16 @@ public class UIFrameworkTests
         group.SetAllTogglesOff();
         Shown(-1);
         Assert.False(group.allowSwitchOff);
+
+        // Moved to another group at runtime: the new group hears it is on, the old one lets it go.
+        ToggleGroupOverride other = Area("Other", gui).gameObject.AddComponent<ToggleGroupOverride>();
+        t[0].isOn = true;
+        t[1].group = other;
+        t[1].isOn = true;
+        t[0].group = other;
+        Assert.Same(t[0], other.ActiveToggles().Single());
+        Click(t[2].gameObject);
+        Assert.True(t[0].isOn && t[2].isOn);
     }
 
     // J19: the override fades its mark (a bold text follows it), the sound toggle only turns on and
@@ -361,7 +381,16 @@ public class UIFrameworkTests
         Assert.Equal("60,10 120x80 | 0,10 50x30", Places(groups[1]));
         Assert.Equal("120,0 50x50 | 60,0 50x50 | 0,0 50x50", Places(groups[2]));
         Assert.Equal("0,0 400x150 | 0,160 400x150 | 0,320 400x150", Places(groups[3]));
-        Assert.Equal(480, R(groups[3]).rect.height);
+        Assert.Equal(470, R(groups[3]).rect.height);
+
+        // Without the aspect mode the thumbnail keeps its own width; a stretched reversed row starts at its left padding.
+        groups[1].transform.Find("Thumb").GetComponent<LayoutElement>().preferredWidth = 70;
+        ((ThumbnailLayoutGroup)groups[1]).aspectMode = ThumbnailLayoutGroup.AspectMode.None;
+        ((ReverseHorizontalLayoutGroup)groups[2]).padding = new RectOffset(10, 40, 0, 0);
+        ((ReverseHorizontalLayoutGroup)groups[2]).childForceExpandWidth = true;
+        Step();
+        Assert.Equal("60,10 70x80 | 0,10 50x30", Places(groups[1]));
+        Assert.Equal("250,0 110x50 | 130,0 110x50 | 10,0 110x50", Places(groups[2]));
     }
 
     // J20: fitters size a rect to its children (to a depth), to another object, scroll contents to

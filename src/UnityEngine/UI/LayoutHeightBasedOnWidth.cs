@@ -134,8 +134,10 @@ namespace UnityEngine.UI
                     SetChildAlongAxis(child, axis, pos, newHeight);
                     pos += newHeight + spacing;
                 }
-                // pos already ends with one trailing spacing, so the final size includes it as
-                // well as the bottom padding.
+                // pos ends with one trailing spacing, taken off so the size matches the preferred
+                // height: spacing between rows only, plus the bottom padding.
+                if (rectChildren.Count > 0)
+                    pos -= spacing;
                 pos += (axis == 0 ? padding.right : padding.bottom);
                 rectTransform.SetSizeWithCurrentAnchors((RectTransform.Axis)axis, pos);
             }

@@ -52,9 +52,8 @@ namespace UnityEngine.UI
             }
             else
             {
-                // Starts at the right or bottom padding value but counts positions from the left,
-                // so the reversed order only swaps which padding applies first.
-                float pos = (axis == 0 ? padding.right : padding.bottom);
+                // Positions count from the left or top, so the reversed order starts at that padding.
+                float pos = (axis == 0 ? padding.left : padding.top);
                 if (GetTotalFlexibleSize(axis) == 0 && GetTotalPreferredSize(axis) < size)
                     pos = GetStartOffset(axis, GetTotalPreferredSize(axis) - (axis == 0 ? padding.horizontal : padding.vertical));
 

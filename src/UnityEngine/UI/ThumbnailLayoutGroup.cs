@@ -6,8 +6,8 @@ using UnityEngine.Serialization;
 namespace UnityEngine.UI
 {
 	/// <summary>
-	/// Horizontal layout in which the child m_ThumbnailObject takes its width from the group's
-	/// inner height times m_AspectRatio, not from its own layout sizes.
+	/// Horizontal layout in which, with HeightControlsWidth, the child m_ThumbnailObject takes its
+	/// width from the group's inner height times m_AspectRatio, not from its own layout sizes.
 	/// </summary>
 	public class ThumbnailLayoutGroup : HorizontalOrVerticalLayoutGroup
 	{
@@ -163,10 +163,11 @@ namespace UnityEngine.UI
 			{
 				RectTransform child = rectChildren[i];
 				float min, preferred, flexible;
-				// The thumbnail is overridden only on the main axis. Its min and preferred are
+				// The thumbnail is overridden only on the main axis and only with
+				// HeightControlsWidth. Its min and preferred are
 				// both baseValue and its flexible is 0, though childForceExpandWidth below still
 				// raises that flexible to 1.
-				if (child == m_ThumbnailObject && alongOtherAxis == false) {
+				if (child == m_ThumbnailObject && alongOtherAxis == false && m_AspectMode == AspectMode.HeightControlsWidth) {
 					min = baseValue;
 					preferred = baseValue;
 					flexible = 0f;
@@ -268,7 +269,7 @@ namespace UnityEngine.UI
 		        {
 				    RectTransform child = rectChildren[i];
 					float min, preferred, flexible;
-					if (child == m_ThumbnailObject) {
+					if (child == m_ThumbnailObject && m_AspectMode == AspectMode.HeightControlsWidth) {
 						min = baseValue;
 						preferred = baseValue;
 						flexible = 0f;
