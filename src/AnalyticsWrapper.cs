@@ -40,6 +40,8 @@ public class AnalyticsWrapper : MonoBehaviourSingleton<AnalyticsWrapper>
 	{
 		if (CheckAgainstStartDate())
 			TrackEvent("Time within 60 days", "Timer bucket ", timeTrackerKey, Time.time - timer, 3600, 0, 1, 6, 11, 21);
+		// Counted time restarts here, so a quit after a pause without a resume adds it only once.
+		timer = Time.time;
 		PlayerPrefs.SetInt("crashDetection", 0);
 	}
 

@@ -311,7 +311,7 @@ public class AssetViewerManager : MonoBehaviourSingleton<AssetViewerManager> {
         scrollRegion.transform.parent.gameObject.SetActive(!state);
         sectionCompleteRegion.SetActive(state);
         if (currAsset.index == Singleton<DataLoader>.instance.GetTopics(DataLoader.Orderings.Course).Count - 1) nextButton.interactable = !state;
-        if (currAsset.index == 0) prevButton.interactable = state;
+        if (currAsset.index <= 1) prevButton.interactable = state;
     }
 
     private void JumpToNextAsset()

@@ -10,6 +10,7 @@ public class AssetsScrollElement : AssetListScrollRectElement<AssetList.AssetLis
 	[SerializeField] protected Button deleteButton;
 	private Button btn;
 	private DataLoader.Orderings currContentType;
+	private AssetList.AssetListObjectLoadable thumbnailFor;
 
 	public static bool editModeEnabled = false;
 	public static System.Action refresh
@@ -107,11 +108,16 @@ public class AssetsScrollElement : AssetListScrollRectElement<AssetList.AssetLis
 		// The old thumbnail is cleared first so a reused row never shows the previous item's image
 		// while loading.
 		thumbnail.sprite = null;
+		thumbnailFor = obj;
 		if (useAsync)
 		{
 			StartCoroutine(obj.LoadThumbnailSprite((Sprite s) =>
 			{
-				thumbnail.sprite = s;
+				// A load that ends after the row is bound to another item leaves its thumbnail.
+				if (thumbnailFor == obj)
+				{
+					thumbnail.sprite = s;
+				}
 			}));
 		}
 		else

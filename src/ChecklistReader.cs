@@ -112,7 +112,7 @@ public class ConvertChecklist : MonoBehaviour {
 							if(sectionReader.NodeType == XmlNodeType.Element) {
 								// Only the exact value "true" marks a bullet as continuous.
 								Bullet bullet = new Bullet(sectionReader.GetAttribute("continuous")=="true");
-								// Stays null when a bullet has no phrase.
+								// Stays null when a bullet has no phrase; the bullet then gets an empty list.
 								List<Phrase> words = null;
 								XmlReader bulletReader = sectionReader.ReadSubtree();
 								bool gotOne = true;
@@ -127,15 +127,16 @@ public class ConvertChecklist : MonoBehaviour {
 										words.Add(phrase);
 									}
 								}
-								bullet.phrases = words;
+								bullet.phrases = words ?? new List<Phrase>();
 								bullets.Add(bullet);
 							}
 							//Bullet ENDS
 						}
 						Section section = new Section(secName);
 						section.bullets = bullets;
-						// A section is only kept if the outer reader can move past it.
-						if(textReader.Read()) sections.Add(section);
+						// The outer reader is left on the section's end, so its next Read reaches
+						// whatever follows, even another section straight after.
+						sections.Add(section);
 					}
 				}
 			}
@@ -151,13 +152,13 @@ public class ConvertChecklist : MonoBehaviour {
 						str+=phrase.otherText+"\n";
 					} else {
 						str+="[b]"+phrase.boldText+"[/b] "+phrase.otherText;
-						// The next phrase picks the joiner: empty bold text gives a new line, "1"
-						// or any uppercase letter gives ".", and all-lowercase gives " and ".
+						// The next phrase picks the joiner: empty or missing bold text gives a new line,
+						// "1" or any uppercase letter gives ".", and all-lowercase gives " and ".
 						// Example: ("heart","pumps") then ("valves","close") gives "[b]heart[/b]
 						// pumps and [b]valves[/b] close".
 						if(i<bullet.phrases.Count-1) {
 							Phrase nextPhrase = bullet.phrases[i+1];
-							if(nextPhrase.boldText==string.Empty) {
+							if(string.IsNullOrEmpty(nextPhrase.boldText)) {
 								str+="\n";
 							} else if(nextPhrase.boldText=="1") {//NOT
 								str+=".";

@@ -36,7 +36,6 @@ public class SetAssetScrollTarget : MonoBehaviourSingleton<SetAssetScrollTarget>
         if (forceToUnits && !m_UnitsToggle.isOn && targetIndex < 0)
         {
             m_UnitsToggle.isOn = true;
-            forceToUnits = false;
         }
         else if (targetIndex >= 0)
         {
@@ -85,6 +84,9 @@ public class SetAssetScrollTarget : MonoBehaviourSingleton<SetAssetScrollTarget>
         {
             scroll.SimpleRefresh();
         }
+        // Forcing the units list acts on this enable only, also when a jump took over or the
+        // units list was already on.
+        forceToUnits = false;
 
         if (resetTextOnEnable)
         {

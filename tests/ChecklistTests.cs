@@ -152,6 +152,8 @@ public class ChecklistTests
             EngineHost.Step();
             Assert.Equal(12, convert.checklistHash.Count);
             Assert.Contains("Circulatory Checklist\n[b]heart[/b] pumps and [b]valves[/b] close\n", EngineHost.log);
+            // A bullet without a phrase is an empty line.
+            Assert.Contains("Digestive Checklist\n[b]digestive[/b] is reviewed\n\n", EngineHost.log);
             Assert.Equal("<rv><button name=\"skeletal\" target=\"skeletal\"/></rv>\n", File.ReadAllText(desktop + "rv_skeletal.xml"));
             Assert.Equal(12, Directory.GetFiles(desktop).Except(before).Count());
         }

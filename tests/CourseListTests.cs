@@ -167,6 +167,9 @@ public class CourseListTests
         Back();
         Assert.Equal("The Femur", Rows()[0]);
         Assert.Equal(new[] { true, false, false }, Toggles("Systems Content").Select(t => t.isOn));
+        // The section went back too: the quiz list opens at the top row's section.
+        Tap("Quiz");
+        Assert.Equal("Bones of the Limbs", Rows()[0]);
     }
 
     [Fact]
@@ -237,6 +240,19 @@ public class CourseListTests
         Assert.Equal(course.Take(8).Select(t => t.name), Rows());
         Assert.False(Name(content.GetChild(0)).enabled);
         Assert.True(systems[0].isOn);
+
+        // Back from an item, scrolled rows load their thumbnails a frame late; a system tapped in
+        // that frame binds the rows anew, and the loads still running leave the sprites it bound
+        // (all thumbnails here are one image, so the sprites themselves are compared).
+        Tap("Skeleton Chart");
+        Back();
+        EngineHost.Drag(list, new Vector2(0, 200));
+        EngineHost.Step();
+        Assert.True(EngineHost.Click(systems[1].gameObject));
+        Image[] thumbs = content.GetComponentsInChildren<AssetsScrollElement>().Select(e => (Image)EngineHost.Get(e, "thumbnail")).ToArray();
+        Sprite[] bound = thumbs.Select(t => t.sprite).ToArray();
+        TestApp.Settle();
+        Assert.Equal(bound, thumbs.Select(t => t.sprite));
     }
 
     [Fact]
@@ -256,5 +272,15 @@ public class CourseListTests
         Back();
         Assert.True(Toggles("Tabs")[0].isOn);
         Assert.Equal(new[] { "The Skeleton", "Bones of the Body" }, Rows().Take(2));
+
+        // Forcing acts on the next return only, even with the units list already on.
+        Tap("Skeleton Chart");
+        SetAssetScrollTarget.instance.forceToUnits = true;
+        Back();
+        Tap("Quiz");
+        Tap("The Skeleton Quiz");
+        Back();
+        Assert.False(Toggles("Tabs")[0].isOn);
+        Assert.Equal("The Skeleton Quiz", Rows()[1]);
     }
 }
