@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -69,7 +70,7 @@ public class CameraFunctions : MonoBehaviourSingleton<CameraFunctions>
     {
         string[] a = args.Split(',');
         ObjectInspectionCamera cam = ObjectInspectionCamera.instance;
-        Animate(cam.x + float.Parse(a[0]), cam.y + float.Parse(a[1]), cam.distance * float.Parse(a[2]), cam.pivotPosition, float.Parse(a[3]), "cameraOrbit");
+        Animate(cam.x + float.Parse(a[0], CultureInfo.InvariantCulture), cam.y + float.Parse(a[1], CultureInfo.InvariantCulture), cam.distance * float.Parse(a[2], CultureInfo.InvariantCulture), cam.pivotPosition, float.Parse(a[3], CultureInfo.InvariantCulture), "cameraOrbit");
     }
 
     /// <summary>
@@ -79,8 +80,8 @@ public class CameraFunctions : MonoBehaviourSingleton<CameraFunctions>
     public void CameraMove(string args)
     {
         string[] a = args.Split(',');
-        Vector3 pivot = new Vector3(float.Parse(a[0]), float.Parse(a[1]) + 1.5f, float.Parse(a[2]));
-        Animate(float.Parse(a[3]), float.Parse(a[4]), float.Parse(a[5]), pivot, float.Parse(a[6]), "cameraMove");
+        Vector3 pivot = new Vector3(float.Parse(a[0], CultureInfo.InvariantCulture), float.Parse(a[1], CultureInfo.InvariantCulture) + 1.5f, float.Parse(a[2], CultureInfo.InvariantCulture));
+        Animate(float.Parse(a[3], CultureInfo.InvariantCulture), float.Parse(a[4], CultureInfo.InvariantCulture), float.Parse(a[5], CultureInfo.InvariantCulture), pivot, float.Parse(a[6], CultureInfo.InvariantCulture), "cameraMove");
     }
 
     void Animate(float toX, float toY, float toDistance, Vector3 toPivot, float duration, string id)

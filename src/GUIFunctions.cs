@@ -9,14 +9,13 @@ using System.Collections.Generic;
 [Serializable]
 public static class GUIFunctions
 {
-	static string undoHideTimeline;
-	static string undoHideTransTimeline;
+	// Both start empty, as ClearOthersTimelines leaves them, so the first HideOthers takes a
+	// snapshot.
+	static string undoHideTimeline = string.Empty;
+	static string undoHideTransTimeline = string.Empty;
 
 	public static bool hasTimeline
 	{
-		// Relies on both fields being set to string.Empty rather than left null; until
-		// ClearOthersTimelines or HideOthers runs, a null field compares unequal and this reports
-		// true.
 		get { return undoHideTimeline != string.Empty; }
 	}
 
@@ -399,9 +398,9 @@ public static class GUIFunctions
 		Vector3 referencePoint = MonoBehaviourSingleton<Main_VB>.instance.mainCamera.ScreenToWorldPoint(new Vector3(0, 0, MonoBehaviourSingleton<Main_VB>.instance.mainCamera.nearClipPlane));
 		// Subtracting the screen-origin point turns the world point into a world-space offset.
 		directionMoved -= referencePoint;
-		// Scaling by distance over the near clip plane makes equal screen drags move the pivot
-		// further when the offset is larger.
-		MonoBehaviourSingleton<ObjectInspectionCamera>.instance.pivotPosition += directionMoved * Vector3.Distance(directionMoved, referencePoint) / MonoBehaviourSingleton<Main_VB>.instance.mainCamera.nearClipPlane;
+		// Scaling the near-plane offset by the pivot's distance over the near clip plane moves the
+		// pivot as far as the pointer moved at the pivot's depth.
+		MonoBehaviourSingleton<ObjectInspectionCamera>.instance.pivotPosition += directionMoved * MonoBehaviourSingleton<ObjectInspectionCamera>.instance.distance / MonoBehaviourSingleton<Main_VB>.instance.mainCamera.nearClipPlane;
 		MonoBehaviourSingleton<ObjectInspectionCamera>.instance.UpdateCamera();
 	}
 }

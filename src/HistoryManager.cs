@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
@@ -62,7 +63,7 @@ public static class HistoryManager
         {
             ObjectInspectionCamera cam = MonoBehaviourSingleton<ObjectInspectionCamera>.instance;
             Vector3 pivot = cam.pivotPosition - MonoBehaviourSingleton<Main_VB>.instance.fullBody.transform.position;
-            timeline.Append("{0|0|c|" + pivot.x + "|" + pivot.y + "|" + pivot.z + "|" + cam.x + "|" + cam.y + "|" + cam.distance + "}");
+            timeline.Append(FormattableString.Invariant($"{{0|0|c|{pivot.x}|{pivot.y}|{pivot.z}|{cam.x}|{cam.y}|{cam.distance}}}"));
         }
         return timeline.ToString();
     }

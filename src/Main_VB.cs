@@ -130,11 +130,11 @@ public class Main_VB : MonoBehaviourSingleton<Main_VB>{
 			if (TimelineManagerFunctions.instance.initialized)
 			{
 				// A new press while receivedDown is still set means no release was seen for the
-				// previous press, which happens when the canvas takes the mouse up.
-				if (Input.GetMouseButtonDown(0) && receivedDown) {
-					dblClickOverride = true;
-				} else {
-					dblClickOverride = false;
+				// previous press, which happens when the canvas takes the mouse up; within
+				// dblClickTime of that press it is a double click. The flag is kept until this
+				// press's release reads it.
+				if (Input.GetMouseButtonDown(0)) {
+					dblClickOverride = receivedDown && Time.time - mouseDownTime <= dblClickTime;
 				}
 				if (Input.GetMouseButtonDown(0))
 				{
@@ -369,9 +369,13 @@ public class Main_VB : MonoBehaviourSingleton<Main_VB>{
 			float count = 0;
 			// For an object without a renderer, the size is the largest child extent on each axis
 			// and the center is the average of the child centers, shifted up by 0.2 * yMultiplier.
-			// With no children, count stays 0 and the division gives a non-finite center.
+			// With no children, count stays 0 and the division gives a non-finite center, so a
+			// child subtree without renderers is left out of the average.
 			foreach(Transform child in obj) {
 				Bounds childBounds = DetermineObjectBounds(child, lookAtParent, yMultiplier);
+				if (float.IsNaN(childBounds.center.x)) {
+					continue;
+				}
 				// A zero vector marks the first child, so a child whose own center or size is
 				// exactly zero restarts that accumulation.
 				if (finalSize == Vector3.zero) {

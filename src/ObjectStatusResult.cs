@@ -13,5 +13,5 @@ public class ObjectStatusResult
 	public bool allDisabled = true;
 	
 	public List<GameObject> transparentObjects = new List<GameObject>();
-	public bool allTransparent = false;
+	public bool allTransparent = true;
 }

@@ -206,8 +206,9 @@ public class SelectionFunctions : MonoBehaviourSingleton<SelectionFunctions>
     }
 
     /// <summary>
-    /// Restores descendants' original colour and texture and clears their timeline hash entries,
-    /// but leaves selectedObjects untouched; callers remove entries themselves.
+    /// Restores descendants' original colour and texture and clears their timeline hash entries.
+    /// A child that HighlightChildren replaced by its enabled duplicate is restored through that
+    /// duplicate, which is also taken out of selectedObjects; callers remove the other entries.
     /// </summary>
     public void DeselectChildren(Transform obj)
     {
@@ -216,10 +217,18 @@ public class SelectionFunctions : MonoBehaviourSingleton<SelectionFunctions>
 
         foreach (Transform child in obj.transform)
         {
-            if (child.GetComponent<Renderer>())
+            Transform part = child;
+            GameObject objDuplicate = null;
+            if (MonoBehaviourSingleton<SystemLoader>.instance.TryGetDuplicate(child.gameObject.GetID(), out objDuplicate) && objDuplicate.transform.GetComponent<Renderer>().enabled)
+            {
+                part = objDuplicate.transform;
+                selectedObjects.RemoveAll(o => o == objDuplicate);
+            }
+
+            if (part.GetComponent<Renderer>())
             {
                 float old_alpha;
-                foreach (Material thisMaterial in child.GetComponent<Renderer>().materials)
+                foreach (Material thisMaterial in part.GetComponent<Renderer>().materials)
                 {
                     Color color = thisMaterial.color;
                     old_alpha = color.a;
@@ -229,7 +238,7 @@ public class SelectionFunctions : MonoBehaviourSingleton<SelectionFunctions>
                 }
             } else
             {
-                DeselectChildren(child);
+                DeselectChildren(part);
             }
             TimelineManagerFunctions.instance.selectionHash[child.gameObject.GetID()] = 0;
         }
@@ -374,6 +383,8 @@ public class SelectionFunctions : MonoBehaviourSingleton<SelectionFunctions>
             }
         }
 
+        TimelineManagerFunctions.instance.selectionHash[IDValue] = 0;
+
         if (removed)
         {
             int index = selectedObjects.Count;
@@ -501,7 +512,8 @@ public class SelectionFunctions : MonoBehaviourSingleton<SelectionFunctions>
                     {
                         if (m_MultiSelectOn)
                         {
-                            DeselectObject(currentObject.transform, true);
+                            // The caret-selected parent goes with all its parts, as it came.
+                            DeselectObject(hitParent.transform, true);
                         }
                         else
                         {

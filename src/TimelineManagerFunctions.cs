@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 
 public class TimelineManagerFunctions : MonoBehaviourSingleton<TimelineManagerFunctions>
 {
@@ -161,9 +162,9 @@ public class TimelineManagerFunctions : MonoBehaviourSingleton<TimelineManagerFu
 	public void AddTimelineAction(string inValue)
 	{
 		// Fields are start|duration|command|args; for "c" the args are three target values
-		// followed by three source values.
+		// followed by three source values. Numbers are written with '.' decimals on every device.
 		string[] timelineArr = inValue.Split('|');
-		float timelineStart = Convert.ToSingle(timelineArr[0]);
+		float timelineStart = Convert.ToSingle(timelineArr[0], CultureInfo.InvariantCulture);
 		bool addKeyframe = false;
 		int keyframeIndex = -1;
 		float duration;
@@ -286,15 +287,13 @@ public class TimelineManagerFunctions : MonoBehaviourSingleton<TimelineManagerFu
 		}
 		else if(timelineArr[2] == "c")
 		{
-			// Float parsing uses the current culture, so a timeline written with '.' decimals can
-			// fail where ',' is the separator.
-			toX = System.Single.Parse( timelineArr[3] );
-			toY = System.Single.Parse( timelineArr[4] );
-			toD = System.Single.Parse( timelineArr[5] );
-			fromX = System.Single.Parse( timelineArr[6] );
-			fromY = System.Single.Parse( timelineArr[7] );
-			fromD = System.Single.Parse( timelineArr[8] );
-			duration = System.Single.Parse( timelineArr[1] );
+			toX = System.Single.Parse( timelineArr[3], CultureInfo.InvariantCulture );
+			toY = System.Single.Parse( timelineArr[4], CultureInfo.InvariantCulture );
+			toD = System.Single.Parse( timelineArr[5], CultureInfo.InvariantCulture );
+			fromX = System.Single.Parse( timelineArr[6], CultureInfo.InvariantCulture );
+			fromY = System.Single.Parse( timelineArr[7], CultureInfo.InvariantCulture );
+			fromD = System.Single.Parse( timelineArr[8], CultureInfo.InvariantCulture );
+			duration = System.Single.Parse( timelineArr[1], CultureInfo.InvariantCulture );
 			// The move starts from the previous camera's target orbit values and keeps its pivot;
 			// the three parsed "to" values become the new pivot, not an orbit target.
 			keyframe.cameraData = new CameraAniObject(timelineStart, camerAni.toX, camerAni.toY, camerAni.toD, fromX, fromY, fromD, camerAni.toPivot, new Vector3(toX, toY, toD), duration, "cameraMove");
@@ -434,7 +433,7 @@ public class TimelineManagerFunctions : MonoBehaviourSingleton<TimelineManagerFu
 						// The distance term is a ratio to the current distance, unlike X and Y,
 						// which are deltas from the current angles.
 						float partD = (myFrame.cameraData.fromD - pct*(myFrame.cameraData.fromD - myFrame.cameraData.toD))/MonoBehaviourSingleton<ObjectInspectionCamera>.instance.distance;
-						MonoBehaviourSingleton<CameraFunctions>.instance.CameraOrbit( partX + "," + partY + "," + partD + ",0" );
+						MonoBehaviourSingleton<CameraFunctions>.instance.CameraOrbit( FormattableString.Invariant($"{partX},{partY},{partD},0") );
 						MonoBehaviourSingleton<ObjectInspectionCamera>.instance.pivotPosition = myFrame.cameraData.toPivot;
 						break;
 					case "cameraMove":
@@ -442,7 +441,7 @@ public class TimelineManagerFunctions : MonoBehaviourSingleton<TimelineManagerFu
 					    {
 					        // The 1.5 subtracted from pivot y must match the convention CameraMove
 					        // expects.
-					        MonoBehaviourSingleton<CameraFunctions>.instance.CameraMove( myFrame.cameraData.toPivot.x + "," + (myFrame.cameraData.toPivot.y - 1.5f) + "," + myFrame.cameraData.toPivot.z + "," + myFrame.cameraData.toX + "," + myFrame.cameraData.toY + "," + myFrame.cameraData.toD + ",0" );
+					        MonoBehaviourSingleton<CameraFunctions>.instance.CameraMove( FormattableString.Invariant($"{myFrame.cameraData.toPivot.x},{myFrame.cameraData.toPivot.y - 1.5f},{myFrame.cameraData.toPivot.z},{myFrame.cameraData.toX},{myFrame.cameraData.toY},{myFrame.cameraData.toD},0") );
 					    }
 						break;
 					default:
@@ -493,20 +492,20 @@ public class TimelineManagerFunctions : MonoBehaviourSingleton<TimelineManagerFu
 						float partX = myFrame.cameraData.fromX + pct*(myFrame.cameraData.toX - myFrame.cameraData.fromX) - MonoBehaviourSingleton<ObjectInspectionCamera>.instance.x;
 						float partY = myFrame.cameraData.fromY + pct*(myFrame.cameraData.toY - myFrame.cameraData.fromY) - MonoBehaviourSingleton<ObjectInspectionCamera>.instance.y;
 						float partD = (myFrame.cameraData.fromD - pct*(myFrame.cameraData.fromD - myFrame.cameraData.toD))/MonoBehaviourSingleton<ObjectInspectionCamera>.instance.distance;
-						MonoBehaviourSingleton<CameraFunctions>.instance.CameraOrbit( partX + "," + partY + "," + partD + ",0" );
+						MonoBehaviourSingleton<CameraFunctions>.instance.CameraOrbit( FormattableString.Invariant($"{partX},{partY},{partD},0") );
 						MonoBehaviourSingleton<ObjectInspectionCamera>.instance.pivotPosition = myFrame.cameraData.toPivot;
 
                         // Set the final position
                         yield return null;
 					    if(timelinePlay)
 					    {
-					        MonoBehaviourSingleton<CameraFunctions>.instance.CameraOrbit( (myFrame.cameraData.toX - MonoBehaviourSingleton<ObjectInspectionCamera>.instance.x) + "," + (myFrame.cameraData.toY - MonoBehaviourSingleton<ObjectInspectionCamera>.instance.y) + "," + (myFrame.cameraData.toD/MonoBehaviourSingleton<ObjectInspectionCamera>.instance.distance) + "," + myDuration );
+					        MonoBehaviourSingleton<CameraFunctions>.instance.CameraOrbit( FormattableString.Invariant($"{myFrame.cameraData.toX - MonoBehaviourSingleton<ObjectInspectionCamera>.instance.x},{myFrame.cameraData.toY - MonoBehaviourSingleton<ObjectInspectionCamera>.instance.y},{myFrame.cameraData.toD/MonoBehaviourSingleton<ObjectInspectionCamera>.instance.distance},{myDuration}") );
 					    }
                         break;
 					case "cameraMove":
 					    if(timelinePlay)
 					    {
-					        MonoBehaviourSingleton<CameraFunctions>.instance.CameraMove( myFrame.cameraData.toPivot.x + "," + (myFrame.cameraData.toPivot.y - 1.5f) + "," + myFrame.cameraData.toPivot.z + "," + myFrame.cameraData.toX + "," + myFrame.cameraData.toY + "," + myFrame.cameraData.toD + "," + myDuration );
+					        MonoBehaviourSingleton<CameraFunctions>.instance.CameraMove( FormattableString.Invariant($"{myFrame.cameraData.toPivot.x},{myFrame.cameraData.toPivot.y - 1.5f},{myFrame.cameraData.toPivot.z},{myFrame.cameraData.toX},{myFrame.cameraData.toY},{myFrame.cameraData.toD},{myDuration}") );
 					    }
 						break;
 					default:
@@ -518,9 +517,8 @@ public class TimelineManagerFunctions : MonoBehaviourSingleton<TimelineManagerFu
             foreach( ActionObject myAction in myFrame.actions )
 			{
                 GameObject actionObj = myAction.obj;
-                // The first unresolved action ends this frame's action loop, so actions after it
-                // are skipped.
-                if(actionObj == null) { break; }
+                // An unresolved action is skipped; the actions after it still run.
+                if(actionObj == null) { continue; }
 				string myID = UtilityFunctions.GetID(actionObj);
 
 				Dictionary<string,GameObject> disabledHash = this.disabledObjects[frame];

@@ -174,14 +174,18 @@ public static class UtilityFunctions
 		}
 		else
 		{
-				// Only the first child is examined; the loop returns on its first pass.
+				// Children are searched in order until one holds a renderer.
 				foreach ( Transform child in obj.transform )
 					if(child.GetComponent<Renderer>()!=null)
 					{
 						return child.gameObject;
 					}else
 					{
-						return FindRendererInGroup(child.gameObject);
+						GameObject found = FindRendererInGroup(child.gameObject);
+						if(found != null)
+						{
+							return found;
+						}
 					}
 					
 		}
@@ -210,20 +214,19 @@ public static class UtilityFunctions
 		        }
 		    }
 
-		    // currentVisibility is a static minimum that is never reset here, so a lower result
-		    // stays for every later call (0 hidden, 1 transparent, 2 opaque).
-		    if(tmpVis < UtilityFunctions.currentVisibility)
-		    {
-		        UtilityFunctions.currentVisibility = tmpVis;
-		    }
+		    // A part's result is its own state (0 hidden, 1 transparent, 2 opaque), whatever an
+		    // earlier call found.
+		    UtilityFunctions.currentVisibility = tmpVis;
 		}
 		else
 		{
+		    // A group's result is the lowest of its parts' results.
+		    int groupVisibility = 2;
 		    foreach ( Transform child in obj.transform )
 		    {
-		        FindObjectVisibility(child.gameObject);
+		        groupVisibility = Math.Min(groupVisibility, FindObjectVisibility(child.gameObject));
 		    }
-
+		    UtilityFunctions.currentVisibility = groupVisibility;
 		}
 		return UtilityFunctions.currentVisibility;
 	}

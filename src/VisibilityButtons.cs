@@ -157,11 +157,15 @@ public class VisibilityButtons : ToggleGroupOverride
     }
 
     /// <summary>
-    /// The argument is ignored, so every call goes to HideOthers with "unity".
+    /// On hides the others through HideOthers with "unity"; off restores its snapshot, and does
+    /// nothing once another visibility change has cleared it.
     /// </summary>
     public void ToggleHideOthers(bool shouldHide)
     {
-        GUIFunctions.HideOthers("unity");
+        if (shouldHide || GUIFunctions.hasTimeline)
+        {
+            GUIFunctions.HideOthers("unity");
+        }
     }
 
     protected override void SetToggle(int i, bool state)

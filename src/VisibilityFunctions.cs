@@ -352,23 +352,23 @@ public void TransparentObjectByID(string IDValue){
 					diffY/6;
 			CameraFunctions.instance.objAniY = ObjectInspectionCamera.instance.initY;
 			if ((diffX*22/16) < diffZ) {
-				if (CameraFunctions.instance.objAniPivotPosition.x - Main_VB.instance.initBodyPosition.x <= 0) {
+				if (CameraFunctions.instance.objAniPivotPosition.x <= 0) {
 					CameraFunctions.instance.objAniX = 90;
 				} else {
 					CameraFunctions.instance.objAniX = -90;
 				}
 			} else {
-				// Unlike the single-object case, yDif here is the pivot's own y, since group
-				// bounds are already relative to the body position.
+				// Unlike the single-object case, yDif and the pivot's x and z are used as they are,
+				// since group bounds are already relative to the body position.
 				float yDif = CameraFunctions.instance.objAniPivotPosition.y;
 				if (yDif >= 3) {
-					if ((-0.3825f*yDif + 1.2f) < (CameraFunctions.instance.objAniPivotPosition.z - Main_VB.instance.initBodyPosition.z)) {
+					if ((-0.3825f*yDif + 1.2f) < CameraFunctions.instance.objAniPivotPosition.z) {
 						CameraFunctions.instance.objAniX = 180;
 					} else {
 						CameraFunctions.instance.objAniX = ObjectInspectionCamera.instance.initX;
 					}
 				} else {
-					if (((yDif-4)/-17) < (CameraFunctions.instance.objAniPivotPosition.z - Main_VB.instance.initBodyPosition.z)) {
+					if (((yDif-4)/-17) < CameraFunctions.instance.objAniPivotPosition.z) {
 						CameraFunctions.instance.objAniX = 180;
 					} else {
 						CameraFunctions.instance.objAniX = ObjectInspectionCamera.instance.initX;

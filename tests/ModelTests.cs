@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -88,6 +90,11 @@ public class ModelTests
         ClickAt(ScreenOf("^Carpals#bone~000111"), 30);
         Assert.Equal(new[] { "Femur left#bone~000102", "Hand#dummy~000110", "^Carpals#bone~000111", "^Phalanges#bone~000112" }, selection.selectedObjects.Select(o => o.name));
         Assert.Equal(highlight, Part("^Phalanges#bone~000112").material.color);
+        // Clicking the caret part again deselects the group it selected, with all its parts.
+        ClickAt(ScreenOf("^Carpals#bone~000111"), 30);
+        Assert.Equal(new[] { "Femur left#bone~000102" }, selection.selectedObjects.Select(o => o.name));
+        Assert.NotEqual(highlight, Part("^Phalanges#bone~000112").material.color);
+        ClickAt(ScreenOf("^Carpals#bone~000111"), 30);
         Transform hand = GameObject.Find("Hand#dummy~000110").transform;
         selection.SelectParent(hand, true);
         Assert.Equal(new[] { "Femur left#bone~000102" }, selection.selectedObjects.Select(o => o.name));
@@ -121,6 +128,7 @@ public class ModelTests
 
         // The middle button pans the pivot with the pointer; so does a left drag with Pan on.
         Vector3 pivot = cam.pivotPosition;
+        Vector2 heartBefore = ScreenOf("Heart#organ~000002");
         EngineHost.PressMouse(2);
         EngineHost.Step();
         EngineHost.MoveMouse(new Vector2(1600, 280));
@@ -128,6 +136,8 @@ public class ModelTests
         EngineHost.ReleaseMouse(2);
         EngineHost.Step();
         Assert.True(cam.pivotPosition.x < pivot.x);
+        // The heart, at the pivot's depth, follows the pointer's 60 pixels.
+        Assert.Equal(60f, ScreenOf("Heart#organ~000002").x - heartBefore.x, 1);
         Assert.True(EngineHost.Click(GameObject.Find("ModelTools/Pan")));
         pivot = cam.pivotPosition;
         EngineHost.PressMouse(0);
@@ -140,6 +150,17 @@ public class ModelTests
         Assert.True(EngineHost.Click(GameObject.Find("ModelTools/Pan")));
         Assert.True(cam.pivotPosition.y < pivot.y);
         Assert.Equal(10f, cam.x, 3);
+
+        // A press the GUI takes, then a click on a part soon after: a double click frames it.
+        RectTransform zoomButton = (RectTransform)GameObject.Find("ModelTools/Zoom").transform;
+        EngineHost.MoveMouse(zoomButton.TransformPoint(zoomButton.rect.center));
+        EngineHost.PressMouse(0);
+        EngineHost.Step();
+        EngineHost.ReleaseMouse(0);
+        EngineHost.Step();
+        ClickAt(ScreenOf("Heart#organ~000002"), 1);
+        EngineHost.Step(31);
+        Near(new Vector3(0.2f, 6.3f, 0.2f), cam.pivotPosition);
 
         // Two fingers down: the press is a gesture, not a selection.
         Touch finger = new Touch { phase = TouchPhase.Stationary };
@@ -233,6 +254,12 @@ public class ModelTests
         Assert.Equal(new[] { "faded" }, Others());
         Assert.True(EngineHost.Click(GameObject.Find("ShowAll")));
         Assert.Equal(new[] { "shown" }, Others());
+        // Hide others on, then Show all: turning hide others off leaves the others shown.
+        Assert.True(EngineHost.Click(hideOthers));
+        Assert.True(EngineHost.Click(GameObject.Find("ShowAll")));
+        Assert.True(EngineHost.Click(hideOthers));
+        EngineHost.Step(3);
+        Assert.Equal(new[] { "shown" }, Others());
 
         // A quick two-finger tap steps the selection shown, faded, hidden, shown; the toggles follow.
         Touch finger = new Touch { phase = TouchPhase.Stationary };
@@ -294,6 +321,25 @@ public class ModelTests
         Assert.True(CameraFunctions.instance.animating);
         EngineHost.Step(60);
         Near(new Vector3(0, 6, -17), Main_VB.instance.mainCamera.transform.position);
+
+        // On a comma-decimal device the timeline's dot decimals still read as written.
+        CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+        try
+        {
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            timeline.StartInitTimeline("{0|0.5|c|0.25|6.5|0|0|0|17}");
+            EngineHost.Step(30);
+            Near(new Vector3(0.25f, 6.5f, 0), ObjectInspectionCamera.instance.pivotPosition);
+            timeline.StartInitTimeline(HistoryManager.GenerateTimeline(true));
+            EngineHost.Step(30);
+            Near(new Vector3(0.25f, 6.5f, 0), ObjectInspectionCamera.instance.pivotPosition);
+        }
+        finally
+        {
+            Thread.CurrentThread.CurrentCulture = culture;
+        }
+        timeline.StartInitTimeline("{0|0|d|Skull#bone~000101}{0|0|t|~000201}{0|0|s|Heart#organ~000002}");
+        EngineHost.Step(2);
 
         // Show all keeps the parts the frame disables hidden; Refresh plays the timeline again.
         GUIFunctions.ShowAll(string.Empty);
