@@ -133,11 +133,9 @@ public class Main_VB : MonoBehaviourSingleton<Main_VB>{
 				// previous press, which happens when the canvas takes the mouse up; within
 				// dblClickTime of that press it is a double click. The flag is kept until this
 				// press's release reads it.
-				if (Input.GetMouseButtonDown(0)) {
-					dblClickOverride = receivedDown && Time.time - mouseDownTime <= dblClickTime;
-				}
 				if (Input.GetMouseButtonDown(0))
 				{
+					dblClickOverride = receivedDown && Time.time - mouseDownTime <= dblClickTime;
 					KeyboardMouseFunctions.instance.keyFocus = true;
 					isMouseDown = true;
 					clickedThisFrame = true;
