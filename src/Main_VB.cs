@@ -123,7 +123,7 @@ public class Main_VB : MonoBehaviourSingleton<Main_VB>{
 		if (displayButtons) {
 			// Drag speed grows with camera distance; at distance 17 it is (51 - 51) / 16 + 5 = 5,
 			// and it never drops below 2.5.
-			dragBodySpeed = (System.Convert.ToSingle(3) * ObjectInspectionCamera.instance.distance - 51) / 16 + 5;
+			dragBodySpeed = (3f * ObjectInspectionCamera.instance.distance - 51) / 16 + 5;
 			if (dragBodySpeed < 2.5f) {
 				dragBodySpeed = 2.5f;
 			}
