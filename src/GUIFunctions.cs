@@ -67,11 +67,11 @@ public static class GUIFunctions
 					currentRenderer.enabled = true;
 					foreach (Material newMaterial in currentRenderer.materials)
 					{
-						float temp = newMaterial.GetColor("_OrigColor").a;
+						float alpha = newMaterial.GetColor("_OrigColor").a;
 						// shaderHash is keyed by material name, so a material whose name is
 						// missing from it throws here.
 						newMaterial.shader = MonoBehaviourSingleton<SystemLoader>.instance.shaderHash[newMaterial.name];
-						UtilityFunctions.ModifySingleColor(newMaterial, 3, temp);
+						UtilityFunctions.ModifySingleColor(newMaterial, 3, alpha);
 					}
 
 					MonoBehaviourSingleton<TimelineManagerFunctions>.instance.visibilityHash[UtilityFunctions.GetID(currentRenderer.gameObject)] = 0;
@@ -145,9 +145,9 @@ public static class GUIFunctions
 						currentRenderer.enabled = true;
 						foreach (Material newMaterial in currentRenderer.materials)
 						{
-							float temp = newMaterial.GetColor("_OrigColor").a;
+							float alpha = newMaterial.GetColor("_OrigColor").a;
 							newMaterial.shader = MonoBehaviourSingleton<SystemLoader>.instance.shaderHash[newMaterial.name];
-							UtilityFunctions.ModifySingleColor(newMaterial, 3, temp);
+							UtilityFunctions.ModifySingleColor(newMaterial, 3, alpha);
 						}
 
 						MonoBehaviourSingleton<TimelineManagerFunctions>.instance.visibilityHash[UtilityFunctions.GetID(currentRenderer.gameObject)] = 0;
@@ -208,9 +208,9 @@ public static class GUIFunctions
 				{
 					foreach (Material newMaterial in currentRenderer.materials)
 					{
-						float temp = newMaterial.GetColor("_OrigColor").a;
+						float alpha = newMaterial.GetColor("_OrigColor").a;
 						newMaterial.shader = MonoBehaviourSingleton<SystemLoader>.instance.shaderHash[newMaterial.name];
-						UtilityFunctions.ModifySingleColor(newMaterial, 3, temp);
+						UtilityFunctions.ModifySingleColor(newMaterial, 3, alpha);
 					}
 
 					MonoBehaviourSingleton<TimelineManagerFunctions>.instance.visibilityHash[UtilityFunctions.GetID(currentRenderer.gameObject)] = 0;
@@ -241,9 +241,9 @@ public static class GUIFunctions
 			currentRenderer.enabled = true;
 			foreach (Material newMaterial in currentRenderer.materials)
 			{
-				float temp = newMaterial.GetColor("_OrigColor").a;
+				float alpha = newMaterial.GetColor("_OrigColor").a;
 				newMaterial.shader = MonoBehaviourSingleton<SystemLoader>.instance.shaderHash[newMaterial.name];
-				UtilityFunctions.ModifySingleColor(newMaterial, 3, temp);
+				UtilityFunctions.ModifySingleColor(newMaterial, 3, alpha);
 			}
 
 			MonoBehaviourSingleton<TimelineManagerFunctions>.instance.visibilityHash[UtilityFunctions.GetID(currentRenderer.gameObject)] = 0;
@@ -375,9 +375,9 @@ public static class GUIFunctions
 				{
 					// The original alpha is read before the shader is swapped and written back
 					// after it.
-					float temp = newMaterial.GetColor("_OrigColor").a;
+					float alpha = newMaterial.GetColor("_OrigColor").a;
 					newMaterial.shader = MonoBehaviourSingleton<SystemLoader>.instance.shaderHash[newMaterial.name];
-					UtilityFunctions.ModifySingleColor(newMaterial, 3, temp);
+					UtilityFunctions.ModifySingleColor(newMaterial, 3, alpha);
 				}
 				currentSelectedObject.tag = "solidObject";
 				MonoBehaviourSingleton<TimelineManagerFunctions>.instance.visibilityHash[UtilityFunctions.GetID(currentSelectedObject)] = 0;

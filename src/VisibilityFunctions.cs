@@ -71,7 +71,7 @@ public class VisibilityFunctions: Singleton<VisibilityFunctions>{
 	}
 
 	public void ShowObjectByID(string IDValue){
-		float  temp;
+		float  alpha;
 		GameObject obj = SystemLoader.instance.activeStructures[IDValue];
 
 		// adjust the layers
@@ -93,10 +93,10 @@ public class VisibilityFunctions: Singleton<VisibilityFunctions>{
 				foreach (Material mat in  current.GetComponent<Renderer>().materials){
 					// Exception items get the alpha from _OrigColor, not from the current color,
 					// so a former transparency level is dropped.
-					temp = mat.GetColor("_OrigColor").a;
+					alpha = mat.GetColor("_OrigColor").a;
 					// shaderHash must hold every material name, or the lookup throws.
 					mat.shader = SystemLoader.instance.shaderHash[mat.name];
-					UtilityFunctions.ModifySingleColor(mat, 3, temp);
+					UtilityFunctions.ModifySingleColor(mat, 3, alpha);
 				}
 				current.tag = "solidObject";
 			}
@@ -111,7 +111,7 @@ public class VisibilityFunctions: Singleton<VisibilityFunctions>{
 		if (obj.GetComponent<Renderer>()!=null){
 			obj.GetComponent<Renderer>().enabled=true;
 			foreach (Material mat in  obj.GetComponent<Renderer>().materials){
-				temp = mat.color.a;
+				alpha = mat.color.a;
 				// A material left on the transparent shader goes back to its stored shader at full
 				// alpha; any other keeps its current alpha.
 				if (mat.shader == SystemLoader.instance.colorManager.transSecretShader && SystemLoader.instance.shaderHash.ContainsKey(mat.name) && SystemLoader.instance.shaderHash[mat.name] != SystemLoader.instance.colorManager.transSecretShader){
@@ -119,7 +119,7 @@ public class VisibilityFunctions: Singleton<VisibilityFunctions>{
 					UtilityFunctions.ModifySingleColor(mat, 3, 1f);
 				} else {
 					mat.shader = SystemLoader.instance.shaderHash[mat.name];
-					UtilityFunctions.ModifySingleColor(mat, 3, temp);
+					UtilityFunctions.ModifySingleColor(mat, 3, alpha);
 				}
 			}
 			obj.tag = "solidObject";
@@ -146,9 +146,9 @@ public class VisibilityFunctions: Singleton<VisibilityFunctions>{
 					duplicateChild.GetComponent<Renderer>().enabled = true;
 					foreach (Material mat in  duplicateChild.GetComponent<Renderer>().materials){
 						// Children also take their alpha from _OrigColor.
-						float temp = mat.GetColor("_OrigColor").a;
+						float alpha = mat.GetColor("_OrigColor").a;
 						mat.shader = SystemLoader.instance.shaderHash[mat.name];
-						UtilityFunctions.ModifySingleColor(mat, 3, temp);
+						UtilityFunctions.ModifySingleColor(mat, 3, alpha);
 					}
 					duplicateChild.tag = "solidObject";
 				}
