@@ -53,12 +53,12 @@ public class VisibilityFunctions: Singleton<VisibilityFunctions>{
 	/// </summary>
 	private void HideChildren(Transform obj){
 		if (obj.childCount != 0){
-			GameObject dObject = null;
+			GameObject duplicateObject = null;
 			foreach(Transform child in obj.transform){
 				Transform duplicateChild = child;
 				// Each child is swapped for its enabled duplicate, as at the top level.
-				if(SystemLoader.instance.TryGetDuplicate(UtilityFunctions.GetID(child.gameObject), out dObject) && dObject.transform.GetComponent<Renderer>().enabled){
-					duplicateChild = dObject.transform;
+				if(SystemLoader.instance.TryGetDuplicate(UtilityFunctions.GetID(child.gameObject), out duplicateObject) && duplicateObject.transform.GetComponent<Renderer>().enabled){
+					duplicateChild = duplicateObject.transform;
 				}
 				if (duplicateChild.GetComponent<Renderer>()!=null){
 					duplicateChild.GetComponent<Renderer>().enabled = false;
@@ -136,11 +136,11 @@ public class VisibilityFunctions: Singleton<VisibilityFunctions>{
 
 	private void ShowChildren(Transform obj){
 		if (obj.childCount != 0){
-			GameObject dObject = null;
+			GameObject duplicateObject = null;
 			foreach(Transform child in obj.transform){
 				Transform duplicateChild = child;
-				if(SystemLoader.instance.TryGetDuplicate(UtilityFunctions.GetID(child.gameObject), out dObject) && dObject.transform.GetComponent<Renderer>().enabled){
-					duplicateChild = dObject.transform;
+				if(SystemLoader.instance.TryGetDuplicate(UtilityFunctions.GetID(child.gameObject), out duplicateObject) && duplicateObject.transform.GetComponent<Renderer>().enabled){
+					duplicateChild = duplicateObject.transform;
 				}
 				if (duplicateChild.GetComponent<Renderer>()!=null){
 					duplicateChild.GetComponent<Renderer>().enabled = true;
@@ -197,11 +197,11 @@ public void TransparentObjectByID(string IDValue){
 	// goes over layer to make transparent
 	private void TransparentChildren(Transform obj){
 		if (obj.childCount != 0){
-			GameObject dObject = null;
+			GameObject duplicateObject = null;
 			foreach(Transform child in obj.transform){
 				Transform duplicateChild = child;
-				if(SystemLoader.instance.TryGetDuplicate(UtilityFunctions.GetID(child.gameObject), out dObject) && dObject.transform.GetComponent<Renderer>().enabled){
-					duplicateChild = dObject.transform;
+				if(SystemLoader.instance.TryGetDuplicate(UtilityFunctions.GetID(child.gameObject), out duplicateObject) && duplicateObject.transform.GetComponent<Renderer>().enabled){
+					duplicateChild = duplicateObject.transform;
 				}
 				if (duplicateChild.GetComponent<Renderer>()!=null){
 					foreach (Material mat in  duplicateChild.GetComponent<Renderer>().materials){
