@@ -85,7 +85,7 @@ public static class GUIFunctions
 			{
 				MonoBehaviourSingleton<SystemLoader>.instance.RunOnMatchingExceptions(MonoBehaviourSingleton<SelectionFunctions>.instance.selectedObjects[i], delegate (GameObject obj)
 				{
-					Singleton<VisibilityFunctions>.instance.ShowObjectByID(string.Empty + UtilityFunctions.GetID(obj));
+					Singleton<VisibilityFunctions>.instance.ShowObjectByID(UtilityFunctions.GetID(obj));
 				});
 			}
 		}
@@ -159,7 +159,7 @@ public static class GUIFunctions
 				{
 					MonoBehaviourSingleton<SystemLoader>.instance.RunOnMatchingExceptions(MonoBehaviourSingleton<SelectionFunctions>.instance.selectedObjects[i], delegate (GameObject obj)
 					{
-						Singleton<VisibilityFunctions>.instance.ShowObjectByID(string.Empty + UtilityFunctions.GetID(obj));
+						Singleton<VisibilityFunctions>.instance.ShowObjectByID(UtilityFunctions.GetID(obj));
 					});
 				}
 			}
@@ -222,7 +222,7 @@ public static class GUIFunctions
 			{
 				MonoBehaviourSingleton<SystemLoader>.instance.RunOnMatchingExceptions(MonoBehaviourSingleton<SelectionFunctions>.instance.selectedObjects[i], delegate (GameObject obj)
 				{
-					Singleton<VisibilityFunctions>.instance.ShowObjectByID(string.Empty + UtilityFunctions.GetID(obj));
+					Singleton<VisibilityFunctions>.instance.ShowObjectByID(UtilityFunctions.GetID(obj));
 				});
 			}
 		}
@@ -301,7 +301,7 @@ public static class GUIFunctions
 			}
 			MonoBehaviourSingleton<SystemLoader>.instance.RunOnMatchingExceptions(currentSelectedObject, delegate (GameObject obj)
 			{
-				Singleton<VisibilityFunctions>.instance.HideObjectByID(string.Empty + UtilityFunctions.GetID(obj));
+				Singleton<VisibilityFunctions>.instance.HideObjectByID(UtilityFunctions.GetID(obj));
 			});
 		}
 	}
@@ -329,8 +329,6 @@ public static class GUIFunctions
 			}
 			MonoBehaviourSingleton<SystemLoader>.instance.RunOnMatchingExceptions(currentSelectedObject, delegate (GameObject obj)
 			{
-				// This call passes the ID as returned by GetID, while the sibling methods prepend
-				// string.Empty.
 				Singleton<VisibilityFunctions>.instance.ShowObjectByID(UtilityFunctions.GetID(obj));
 			});
 		}
@@ -355,7 +353,7 @@ public static class GUIFunctions
 			}
 			MonoBehaviourSingleton<SystemLoader>.instance.RunOnMatchingExceptions(currentSelectedObject, delegate (GameObject obj)
 			{
-				Singleton<VisibilityFunctions>.instance.TransparentObjectByID(string.Empty + UtilityFunctions.GetID(obj));
+				Singleton<VisibilityFunctions>.instance.TransparentObjectByID(UtilityFunctions.GetID(obj));
 			});
 		}
 	}
@@ -384,7 +382,7 @@ public static class GUIFunctions
 			}
 			MonoBehaviourSingleton<SystemLoader>.instance.RunOnMatchingExceptions(currentSelectedObject, delegate (GameObject obj)
 			{
-				Singleton<VisibilityFunctions>.instance.ShowObjectByID(string.Empty + UtilityFunctions.GetID(obj));
+				Singleton<VisibilityFunctions>.instance.ShowObjectByID(UtilityFunctions.GetID(obj));
 			});
 		}
 	}
