@@ -306,13 +306,13 @@ public class SelectionFunctions : MonoBehaviourSingleton<SelectionFunctions>
         }
 
         // Removes chosen object from array
-        GameObject temp;
+        GameObject selectedObject;
         for (int i = 0; i < selectedObjects.Count; i++)
         {
-            temp = selectedObjects[i];
+            selectedObject = selectedObjects[i];
             // Removes obj and all its descendants; i is stepped back so the element shifted into
             // slot i is not skipped.
-            if (temp == obj.gameObject || temp.transform.IsAncestor(obj))
+            if (selectedObject == obj.gameObject || selectedObject.transform.IsAncestor(obj))
             {
                 selectedObjects.RemoveAt(i);
                 i--;
@@ -374,8 +374,8 @@ public class SelectionFunctions : MonoBehaviourSingleton<SelectionFunctions>
 
         for (int i = 0; i < selectedObjects.Count; i++)
         {
-            GameObject temp = selectedObjects[i];
-            if (temp == target || temp.transform.IsAncestor(target.transform))
+            GameObject selectedObject = selectedObjects[i];
+            if (selectedObject == target || selectedObject.transform.IsAncestor(target.transform))
             {
                 selectedObjects.RemoveAt(i);
                 i--;
