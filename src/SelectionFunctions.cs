@@ -230,8 +230,7 @@ public class SelectionFunctions : MonoBehaviourSingleton<SelectionFunctions>
                 float old_alpha;
                 foreach (Material thisMaterial in part.GetComponent<Renderer>().materials)
                 {
-                    Color color = thisMaterial.color;
-                    old_alpha = color.a;
+                    old_alpha = thisMaterial.color.a;
                     thisMaterial.SetColor("_Color", thisMaterial.GetColor("_OrigColor"));
                     thisMaterial.SetTexture("_MainTex", thisMaterial.GetTexture("_OrigTex"));
                     thisMaterial.ModifySingleColor(3, old_alpha);
@@ -498,15 +497,13 @@ public class SelectionFunctions : MonoBehaviourSingleton<SelectionFunctions>
         {
             if (gameObj != null)
             {
-                GameObject currentObject = gameObj;
-
-                if (currentObject.GetComponent<Renderer>())
+                if (gameObj.GetComponent<Renderer>())
                 {
                     // Alpha is forced to 1 on both colours so transparency alone never makes a
                     // part look selected.
-                    Color old_color = currentObject.GetComponent<Renderer>().material.GetColor("_OrigColor");
+                    Color old_color = gameObj.GetComponent<Renderer>().material.GetColor("_OrigColor");
                     old_color.a = 1f;
-                    Color new_color = currentObject.GetComponent<Renderer>().material.GetColor("_Color");
+                    Color new_color = gameObj.GetComponent<Renderer>().material.GetColor("_Color");
                     new_color.a = 1f;
                     if (new_color != old_color && !selectionOverride) // if Selected
                     {
