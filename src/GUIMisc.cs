@@ -110,14 +110,14 @@ public class GUIMisc : MonoBehaviour
 			}
 			else
 			{
-				DialogManager.MultiButtonDialog("", "quit_msg", new string[] { "yes", "no" }, new Action<string>(delegate (string result) {
+				DialogManager.MultiButtonDialog("", "quit_msg", new string[] { "yes", "no" }, delegate (string result) {
 					// The callback gets the localized label, so it is compared against the
 					// localized "yes".
 					if (result == Localizer.Get("yes"))
 					{
 						Application.Quit();
 					}
-				}));
+				});
 			}
 		}
 	}
