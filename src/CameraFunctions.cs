@@ -68,9 +68,9 @@ public class CameraFunctions : MonoBehaviourSingleton<CameraFunctions>
     /// </summary>
     public void CameraOrbit(string args)
     {
-        string[] a = args.Split(',');
+        string[] values = args.Split(',');
         ObjectInspectionCamera cam = ObjectInspectionCamera.instance;
-        Animate(cam.x + float.Parse(a[0], CultureInfo.InvariantCulture), cam.y + float.Parse(a[1], CultureInfo.InvariantCulture), cam.distance * float.Parse(a[2], CultureInfo.InvariantCulture), cam.pivotPosition, float.Parse(a[3], CultureInfo.InvariantCulture), "cameraOrbit");
+        Animate(cam.x + float.Parse(values[0], CultureInfo.InvariantCulture), cam.y + float.Parse(values[1], CultureInfo.InvariantCulture), cam.distance * float.Parse(values[2], CultureInfo.InvariantCulture), cam.pivotPosition, float.Parse(values[3], CultureInfo.InvariantCulture), "cameraOrbit");
     }
 
     /// <summary>
@@ -79,9 +79,9 @@ public class CameraFunctions : MonoBehaviourSingleton<CameraFunctions>
     /// </summary>
     public void CameraMove(string args)
     {
-        string[] a = args.Split(',');
-        Vector3 pivot = new Vector3(float.Parse(a[0], CultureInfo.InvariantCulture), float.Parse(a[1], CultureInfo.InvariantCulture) + 1.5f, float.Parse(a[2], CultureInfo.InvariantCulture));
-        Animate(float.Parse(a[3], CultureInfo.InvariantCulture), float.Parse(a[4], CultureInfo.InvariantCulture), float.Parse(a[5], CultureInfo.InvariantCulture), pivot, float.Parse(a[6], CultureInfo.InvariantCulture), "cameraMove");
+        string[] values = args.Split(',');
+        Vector3 pivot = new Vector3(float.Parse(values[0], CultureInfo.InvariantCulture), float.Parse(values[1], CultureInfo.InvariantCulture) + 1.5f, float.Parse(values[2], CultureInfo.InvariantCulture));
+        Animate(float.Parse(values[3], CultureInfo.InvariantCulture), float.Parse(values[4], CultureInfo.InvariantCulture), float.Parse(values[5], CultureInfo.InvariantCulture), pivot, float.Parse(values[6], CultureInfo.InvariantCulture), "cameraMove");
     }
 
     void Animate(float toX, float toY, float toDistance, Vector3 toPivot, float duration, string id)
