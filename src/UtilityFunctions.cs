@@ -114,16 +114,16 @@ public static class UtilityFunctions
     }
     public static string GetName(GameObject obj)
     {
-        string sender = obj.name;
+        string objName = obj.name;
         // The text from the first '#' onward is dropped. Square brackets become parentheses, so
         // "Arm[L]#2" becomes "Arm(L)".
-        if(sender.IndexOf("#")!=-1)
+        if(objName.IndexOf("#")!=-1)
         {
-            sender = sender.Substring(0, sender.IndexOf("#"));
+            objName = objName.Substring(0, objName.IndexOf("#"));
         }
-        sender = sender.Replace("[", "(");
-        sender = sender.Replace("]", ")");
-        return sender;
+        objName = objName.Replace("[", "(");
+        objName = objName.Replace("]", ")");
+        return objName;
     }
 
     public static string GetID(GameObject obj)
