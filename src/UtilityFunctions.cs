@@ -274,8 +274,7 @@ public static class UtilityFunctions
     
     public static int PercentToInt(float ratio)
     {
-        float value = ratio * 100;
-        return Mathf.RoundToInt(value);
+        return Mathf.RoundToInt(ratio * 100);
     }
     public static int PercentToInt(float numerator, float denominator)
     {
