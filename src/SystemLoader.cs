@@ -407,11 +407,11 @@ public class SystemLoader : MonoBehaviourSingleton<SystemLoader> {
 			}
 		}
 	}
-	private void BuildG(Transform buildNow) {
+	private void BuildGroup(Transform buildNow) {
 		AddToGamObjHash(buildNow);
 	}
 
-	private void BuildM(Transform buildNow) {
+	private void BuildLeaf(Transform buildNow) {
 		AddToGamObjHash(buildNow);
 		buildNow.gameObject.tag = "xmlObject";
 		InitIndividualColor(buildNow.gameObject);
@@ -423,12 +423,12 @@ public class SystemLoader : MonoBehaviourSingleton<SystemLoader> {
 	/// </summary>
 	private void BuildChildren(Transform node) {
 		if(node.childCount>0) {
-			BuildG(node);
+			BuildGroup(node);
 			foreach(Transform child in node) {
 				BuildChildren(child);
 			}
 		} else {
-			BuildM(node);
+			BuildLeaf(node);
 		}
 	}
 
