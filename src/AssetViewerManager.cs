@@ -162,24 +162,23 @@ public class AssetViewerManager : MonoBehaviourSingleton<AssetViewerManager> {
         ToggleSectionComplete(false);
     }
 
-    public void AddLink(AssetList.View.Subview btn)
+    public void AddLink(AssetList.View.Subview subview)
     {
-        GameObject temp = Instantiate(linkPrefab) as GameObject;
-        temp.GetComponent<Text>().text = "● " + btn.name;
-        temp.GetComponent<ToggleBase>().group = linkBox;
-        temp.GetComponent<ToggleBase>().onValueChanged.AddListener(delegate(bool isOn) {
-            if (isOn) btn.Execute();
+        GameObject link = Instantiate(linkPrefab);
+        link.GetComponent<Text>().text = "● " + subview.name;
+        link.GetComponent<ToggleBase>().group = linkBox;
+        link.GetComponent<ToggleBase>().onValueChanged.AddListener(delegate(bool isOn) {
+            if (isOn) subview.Execute();
             else if (!linkBox.AnyTogglesOn()) {
                 MonoBehaviourSingleton<TimelineManagerFunctions>.instance.StartInitTimeline(AssetList.View.cachedTimeline, true, true);
             }
         });
 
-        if (btn.onSelect != null) {
-            LandmarkSetToggle temptemp = temp.AddComponent<LandmarkSetToggle>();
-            temptemp.callback = btn.onSelect;
+        if (subview.onSelect != null) {
+            link.AddComponent<LandmarkSetToggle>().callback = subview.onSelect;
         }
 
-        temp.transform.SetParent(linkBox.transform as RectTransform, false);
+        link.transform.SetParent(linkBox.transform as RectTransform, false);
     }
 
     public void SetupMovieData(string thumbFileName)
