@@ -9,17 +9,17 @@ class Phrase {
 	public string boldText;
 	public string otherText;
 	public string target;
-	public Phrase(string a, string b, string c) { boldText=a; otherText=b; target=c; }
+	public Phrase(string bold, string text, string target) { boldText=bold; otherText=text; this.target=target; }
 }
 class Bullet {
 	public bool continuous;
 	public List<Phrase> phrases;
-	public Bullet(bool a) { continuous=a; phrases=null; }
+	public Bullet(bool continuous) { this.continuous=continuous; phrases=null; }
 }
 class Section {
 	public string name;
 	public List<Bullet> bullets;
-	public Section(string a) { name=a; bullets=null; }
+	public Section(string name) { this.name=name; bullets=null; }
 }
 
 /// <summary>
