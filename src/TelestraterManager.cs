@@ -67,9 +67,9 @@ public class TelestraterManager : MonoBehaviour {
 				// After the first modified line, the drawing canvas is reparented under this
 				// object once.
 				if (transform.childCount == 0) {
-					GameObject o = GameObject.Find("VectorCanvas");
-					if (o != null) {
-						o.transform.parent = transform;
+					GameObject vectorCanvas = GameObject.Find("VectorCanvas");
+					if (vectorCanvas != null) {
+						vectorCanvas.transform.parent = transform;
 					}
 				}
 			}
