@@ -108,11 +108,11 @@ public class AnalyticsWrapper : MonoBehaviourSingleton<AnalyticsWrapper>
 	/// </summary>
 	public static void SendAssectSelectEvent(AssetList.Chapter asset)
 	{
-		int _chapter = DataLoader.instance.GetSystemForChapter(asset);
+		int _systemIndex = DataLoader.instance.GetSystemForChapter(asset);
 
 		// find the number of blank sections between this section and the system start
 		int _toHeadlineCount = 0;
-		for (int i = DataLoader.instance.GetSectionMap(_chapter) + 1; i < DataLoader.instance.sectionCount; i ++)
+		for (int i = DataLoader.instance.GetSectionMap(_systemIndex) + 1; i < DataLoader.instance.sectionCount; i ++)
 		{
 			if (DataLoader.instance.GetSection(DataLoader.Orderings.Course, i) >= asset.index)
 				break;
@@ -122,31 +122,31 @@ public class AnalyticsWrapper : MonoBehaviourSingleton<AnalyticsWrapper>
 		// This gives the asset's position inside its system's tracking string. It is the global
 		// index, minus the entry after the system start, minus the section entries passed on the
 		// way.
-		int _localAssetIndex = (asset.index) - (DataLoader.instance.GetSystem(DataLoader.Orderings.Course, _chapter) + 1) - _toHeadlineCount;
-		string _systemName = DataLoader.instance.GetSystemIDByIndex(_chapter);
-		string trackingString = PlayerPrefs.GetString(assetsTrackerKey + _systemName);
+		int _localAssetIndex = (asset.index) - (DataLoader.instance.GetSystem(DataLoader.Orderings.Course, _systemIndex) + 1) - _toHeadlineCount;
+		string _systemID = DataLoader.instance.GetSystemIDByIndex(_systemIndex);
+		string trackingString = PlayerPrefs.GetString(assetsTrackerKey + _systemID);
 
 		// The string holds one char per asset: '0' is unseen and '1' is seen. An empty string
 		// means this system has nothing to track, or all of it has been seen, so no more events
 		// are sent.
 		if (trackingString != string.Empty && trackingString[_localAssetIndex] == '0')
 		{
-			int trackingStringCount = PlayerPrefs.GetInt(assetsTrackerCountKey + _systemName);
+			int trackingStringCount = PlayerPrefs.GetInt(assetsTrackerCountKey + _systemID);
 			if (trackingString.Length > 10 && trackingStringCount + 1 == 10)
-				SendEvent(assetsCategory, _systemName + assetsTotalAction, ">= 10");
+				SendEvent(assetsCategory, _systemID + assetsTotalAction, ">= 10");
 			if (trackingString.Length > 30 && trackingStringCount + 1 == 30)
-				SendEvent(assetsCategory, _systemName + assetsTotalAction, ">= 30");
+				SendEvent(assetsCategory, _systemID + assetsTotalAction, ">= 30");
 
 			// Label and action are swapped, so the action is the system's percent name and the
 			// label reads like "> 25%".
 			Tracker<float>(assetsCategory, f => ConvertFloat("> ", f), arg => arg, (float)trackingStringCount / trackingString.Length, (float)(trackingStringCount + 1) / trackingString.Length,
-				new float[] { 0, 0.1f, 0.25f, 0.5f, 0.75f }, _systemName + " assets total percent", true);
+				new float[] { 0, 0.1f, 0.25f, 0.5f, 0.75f }, _systemID + " assets total percent", true);
 
 			if (trackingStringCount + 1 == trackingString.Length)
 			{
-				SendEvent(assetsCategory, _systemName + assetsTotalAction, "All");
+				SendEvent(assetsCategory, _systemID + assetsTotalAction, "All");
 				// Clearing the string after "All" stops any later selection from sending again.
-				PlayerPrefs.SetString(assetsTrackerKey + _systemName, string.Empty);
+				PlayerPrefs.SetString(assetsTrackerKey + _systemID, string.Empty);
 			}
 			else
 			{
@@ -155,9 +155,9 @@ public class AnalyticsWrapper : MonoBehaviourSingleton<AnalyticsWrapper>
 				b.Remove(_localAssetIndex, 1);
 				b.Insert(_localAssetIndex, "1");
 				trackingString = b.ToString();
-				PlayerPrefs.SetString(assetsTrackerKey + _systemName, trackingString);
+				PlayerPrefs.SetString(assetsTrackerKey + _systemID, trackingString);
 			}
-			PlayerPrefs.SetInt(assetsTrackerCountKey + _systemName, trackingStringCount + 1);
+			PlayerPrefs.SetInt(assetsTrackerCountKey + _systemID, trackingStringCount + 1);
 		}
 	}
 
