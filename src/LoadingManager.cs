@@ -37,7 +37,7 @@ public class LoadingManager : ScaleFactor {
     }
 
 	IEnumerator Start () {
-		Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
         versionText.text = AnalyticsWrapper.versionNumber;
 		var loader = Application.LoadLevelAsync (2);
 		// wait for the loader to finish loading

@@ -191,7 +191,7 @@ public class QuizManager : MonoBehaviourSingleton<QuizManager>
             AnalyticsWrapper.SendQuizEvent("Quiz completed", currQuizID);
             // Buckets: up to 0.5, above 0.5 to 0.75, above 0.75 below 0.9, and 0.9 or more; e.g. 9
             // of 10 is 0.9 and lands in the top bucket.
-            float percent = (float)correctAnswers.Count / (float)currQuiz.questions.Count;
+            float percent = (float)correctAnswers.Count / currQuiz.questions.Count;
             if (percent <= 0.5f)
                 AnalyticsWrapper.SendQuizEvent("Quiz completed with <= 50%", currQuizID);
             else if (percent <= 0.75f)
