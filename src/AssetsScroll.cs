@@ -140,17 +140,17 @@ public class AssetsScroll : LargeListScrollRect
         for (int i = 0; i < systemsToggleScroll.content.childCount; i++)
         {
             // The loop index is copied so that each listener keeps its own system index.
-            int c = i;
+            int sysIndex = i;
             GetSystemToggle(i).onValueChanged.AddListener(isSelected =>
             {
                 if (isSelected)
                 {
-                    ScrollContentToSystem(c);
+                    ScrollContentToSystem(sysIndex);
                     // The sections bar is only filled and shown when the home screen is not in its
                     // check state.
                     if (!MonoBehaviourSingleton<HomeScreenAnimator>.instance.currCheckState)
                     {
-                        MonoBehaviourSingleton<SectionsPopulator>.instance.PopulateWithSections(GetSystemToggle(c).gameObject, c,
+                        MonoBehaviourSingleton<SectionsPopulator>.instance.PopulateWithSections(GetSystemToggle(sysIndex).gameObject, sysIndex,
                             ScrollContentToSection);
 
                         MonoBehaviourSingleton<UIAnimator>.instance.AnimateTransition("sectionsBar", true);
