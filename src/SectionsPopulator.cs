@@ -29,7 +29,7 @@ public class SectionsPopulator : MonoBehaviourSingleton<SectionsPopulator>
         headerBtn.GetComponentInChildren<Text>().text = system.GetComponentInChildren<Text>().text;
         headerBtn.GetComponentInChildren<Image>().sprite = system.GetComponentInChildren<Image>().sprite;
 
-        RectTransform contentRT;
+        RectTransform toggleRT;
         ToggleBase t;
 
         List<Header> headers = DataLoader.instance.GetSectionHeadersForSystem(systemID);
@@ -57,12 +57,12 @@ public class SectionsPopulator : MonoBehaviourSingleton<SectionsPopulator>
             });
 
             t.transform.SetParent(content, false);
-            contentRT = t.transform as RectTransform;
-            contentRT.anchorMin = new Vector2(0, contentRT.anchorMin.y); // need to stretch
-            contentRT.anchorMax = new Vector2(1, contentRT.anchorMax.y); // need to stretch
-            contentRT.sizeDelta = new Vector2(0, contentRT.sizeDelta.y);
-            contentRT.anchoredPosition = new Vector2(0, contentRT.anchoredPosition.y);
-            contentRT.SetInsetAndSizeFromParentEdge(RectTransform.Edge.Top, i * (toggleHeight + toggleDelta), toggleHeight);
+            toggleRT = t.transform as RectTransform;
+            toggleRT.anchorMin = new Vector2(0, toggleRT.anchorMin.y); // need to stretch
+            toggleRT.anchorMax = new Vector2(1, toggleRT.anchorMax.y); // need to stretch
+            toggleRT.sizeDelta = new Vector2(0, toggleRT.sizeDelta.y);
+            toggleRT.anchoredPosition = new Vector2(0, toggleRT.anchoredPosition.y);
+            toggleRT.SetInsetAndSizeFromParentEdge(RectTransform.Edge.Top, i * (toggleHeight + toggleDelta), toggleHeight);
         }
 
         // Height is n toggles plus n-1 gaps, e.g. 4 toggles of 40 with gap 5 give 175.
