@@ -79,13 +79,13 @@ public class AssetsScrollElement : AssetListScrollRectElement<AssetList.AssetLis
 		return target;
 	}
 
-	public override void ResetWithContent(AssetList.AssetListObjectLoadable obj, bool justText, bool useAsync = false)
+	public override void ResetWithContent(AssetList.AssetListObjectLoadable item, bool justText, bool useAsync = false)
 	{
 		// With justText only the name is refreshed; icon, thumbnail and listeners are kept from
 		// the previous bind.
-		if (target != null && obj != null)
+		if (target != null && item != null)
 		{
-			target.text = obj.name;
+			target.text = item.name;
 		}
 
 		if (justText)
@@ -94,27 +94,27 @@ public class AssetsScrollElement : AssetListScrollRectElement<AssetList.AssetLis
 		}
 
 		// A negative icon id hides the corner icon; other ids index cornerIcons directly.
-		if (obj.contentIconID < 0)
+		if (item.contentIconID < 0)
 		{
 			icon.sprite = null;
 			icon.color = Color.clear;
 		}
 		else
 		{
-			icon.sprite = SingletonParam<AssetScrollParameters>.instance.cornerIcons[obj.contentIconID];
+			icon.sprite = SingletonParam<AssetScrollParameters>.instance.cornerIcons[item.contentIconID];
 			icon.color = currContentType == DataLoader.Orderings.Quiz ? SingletonParam<AssetScrollParameters>.instance.iconColorQuiz : SingletonParam<AssetScrollParameters>.instance.iconColorStandard;
 		}
 
 		// The old thumbnail is cleared first so a reused row never shows the previous item's image
 		// while loading.
 		thumbnail.sprite = null;
-		thumbnailFor = obj;
+		thumbnailFor = item;
 		if (useAsync)
 		{
-			StartCoroutine(obj.LoadThumbnailSprite((Sprite s) =>
+			StartCoroutine(item.LoadThumbnailSprite((Sprite s) =>
 			{
 				// A load that ends after the row is bound to another item leaves its thumbnail.
-				if (thumbnailFor == obj)
+				if (thumbnailFor == item)
 				{
 					thumbnail.sprite = s;
 				}
@@ -122,7 +122,7 @@ public class AssetsScrollElement : AssetListScrollRectElement<AssetList.AssetLis
 		}
 		else
 		{
-			thumbnail.sprite = obj.LoadThumbnailSprite();
+			thumbnail.sprite = item.LoadThumbnailSprite();
 		}
 
 		// Rows are reused, so old listeners are removed before the listeners for this item are
@@ -133,11 +133,11 @@ public class AssetsScrollElement : AssetListScrollRectElement<AssetList.AssetLis
 		{
 			// In edit mode only notecards react to a tap, by opening a rename prompt; other items
 			// do nothing.
-			if (obj is AssetList.Notecard)
+			if (item is AssetList.Notecard)
 			{
 				btn.onClick.AddListener(() =>
 				{
-					DialogManager.PromptDialogWithText("rename_notecard", "enter_new_name", (obj as AssetList.Notecard).baseName, "default_notecard_name", false, (string result) =>
+					DialogManager.PromptDialogWithText("rename_notecard", "enter_new_name", (item as AssetList.Notecard).baseName, "default_notecard_name", false, (string result) =>
 					{
 						// An empty name falls back to the localized default name.
 						if (result == string.Empty)
@@ -146,10 +146,10 @@ public class AssetsScrollElement : AssetListScrollRectElement<AssetList.AssetLis
 						}
 						// Saving, re-sorting and refreshing only happen when the name actually
 						// changed.
-						if (result != (obj as AssetList.Notecard).baseName)
+						if (result != (item as AssetList.Notecard).baseName)
 						{
-							(obj as AssetList.Notecard).baseName = result;
-							(obj as AssetList.Notecard).Save();
+							(item as AssetList.Notecard).baseName = result;
+							(item as AssetList.Notecard).Save();
 							Singleton<FavoritesManager>.instance.Sort();
 							AssetsScrollElement.refresh();
 						}
@@ -161,7 +161,7 @@ public class AssetsScrollElement : AssetListScrollRectElement<AssetList.AssetLis
 		{
 			btn.onClick.AddListener(() =>
 			{
-				StartCoroutine(obj.Execute(() =>
+				StartCoroutine(item.Execute(() =>
 				{
 					if (MonoBehaviourSingleton<SectionsPopulator>.instance.isPopulated)
 					{
@@ -169,8 +169,8 @@ public class AssetsScrollElement : AssetListScrollRectElement<AssetList.AssetLis
 						// the handler removes itself after one call.
 						MonoBehaviourSingleton<UIAnimator>.instance.onAnimationComplete.AddListener(CloseSectionsOnAnimationComplete);
 					}
-					MonoBehaviourSingleton<UIAnimator>.instance.AnimateTransition("home", obj.animTarget);
-					GUIMisc.RegisterBackFunction(obj.BackButtonFunctionality);
+					MonoBehaviourSingleton<UIAnimator>.instance.AnimateTransition("home", item.animTarget);
+					GUIMisc.RegisterBackFunction(item.BackButtonFunctionality);
 				}));
 			});
 		}
@@ -180,7 +180,7 @@ public class AssetsScrollElement : AssetListScrollRectElement<AssetList.AssetLis
 		if (currContentType == DataLoader.Orderings.Quiz)
 		{
 			// Shows a score and percent, for example 7/10 and (70%).
-			quizCompletionText.text = string.Empty + (obj as AssetList.Quiz).lastScore + "/" + (obj as AssetList.Quiz).totalQs + "\n(" + UtilityFunctions.PercentToInt((obj as AssetList.Quiz).lastScore, (obj as AssetList.Quiz).totalQs) + "%)";
+			quizCompletionText.text = string.Empty + (item as AssetList.Quiz).lastScore + "/" + (item as AssetList.Quiz).totalQs + "\n(" + UtilityFunctions.PercentToInt((item as AssetList.Quiz).lastScore, (item as AssetList.Quiz).totalQs) + "%)";
 		}
 
 		deleteButton.gameObject.SetActive(editModeEnabled);
@@ -190,13 +190,13 @@ public class AssetsScrollElement : AssetListScrollRectElement<AssetList.AssetLis
 		{
 			deleteButton.onClick.AddListener(() =>
 			{
-				if (obj is AssetList.Notecard)
+				if (item is AssetList.Notecard)
 				{
-					DialogManager.MultiButtonDialog(Localizer.Format("deletefavorite", (obj as AssetList.Notecard).baseName), string.Empty, new string[] { Localizer.Get("yes"), Localizer.Get("no") }, (string result) =>
+					DialogManager.MultiButtonDialog(Localizer.Format("deletefavorite", (item as AssetList.Notecard).baseName), string.Empty, new string[] { Localizer.Get("yes"), Localizer.Get("no") }, (string result) =>
 					{
 						if (result == Localizer.Get("yes"))
 						{
-							(obj as AssetList.Notecard).Delete();
+							(item as AssetList.Notecard).Delete();
 							AssetsScrollElement.refresh();
 						}
 					}, null, false);
@@ -205,7 +205,7 @@ public class AssetsScrollElement : AssetListScrollRectElement<AssetList.AssetLis
 				{
 					// Non-notecard favorites are removed by toggling their favorite flag, without
 					// a confirm dialog.
-					Singleton<FavoritesManager>.instance.ToggleViewIsFavorite(obj as AssetList.Chapter);
+					Singleton<FavoritesManager>.instance.ToggleViewIsFavorite(item as AssetList.Chapter);
 					AssetsScrollElement.refresh();
 				}
 			});

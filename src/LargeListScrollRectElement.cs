@@ -10,10 +10,10 @@ public class LargeListScrollRectElement : ScrollRectElement
 
     public override float preferredHeight { get { return height >= 0 ? height : base.preferredHeight; } }
 
-    public virtual void ResetWithContent(AssetList.AssetListObject obj, bool justText, bool useAsync = false)
+    public virtual void ResetWithContent(AssetList.AssetListObject item, bool justText, bool useAsync = false)
     {
-        text = obj.name;
-        height = obj is AssetList.Padding ? (obj as AssetList.Padding).height : -1;
+        text = item.name;
+        height = item is AssetList.Padding ? (item as AssetList.Padding).height : -1;
     }
 
     /// <summary>
@@ -35,10 +35,10 @@ public class LargeListScrollRectElement : ScrollRectElement
 /// </summary>
 public abstract class AssetListScrollRectElement<T> : LargeListScrollRectElement where T : AssetList.AssetListObject
 {
-    public override void ResetWithContent(AssetList.AssetListObject obj, bool justText, bool useAsync = false)
+    public override void ResetWithContent(AssetList.AssetListObject item, bool justText, bool useAsync = false)
     {
-        ResetWithContent(obj as T, justText, useAsync);
+        ResetWithContent(item as T, justText, useAsync);
     }
 
-    public abstract void ResetWithContent(T obj, bool justText, bool useAsync = false);
+    public abstract void ResetWithContent(T item, bool justText, bool useAsync = false);
 }
