@@ -5,7 +5,7 @@ using ExtensionMethods;
 [ExecuteInEditMode]
 public class AssetScrollParameters : SingletonParam<AssetScrollParameters> {
 	[SerializeField]
-	private float m_Height = 135f;
+	private float m_Height = AssetsScroll.elemHeight;
 	public float height {
 		get { return m_Height ;}
 		set { m_Height = value; }
