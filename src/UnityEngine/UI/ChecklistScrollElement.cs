@@ -73,7 +73,7 @@ namespace UnityEngine.UI
 					StartCoroutine(currlink.Execute(() =>
 					{
 						global::MonoBehaviourSingleton<global::UIAnimator>.instance.AnimateTransition("home", currlink.animTarget);
-						global::GUIMisc.RegisterBackFunction(((global::AssetList.AssetListObjectLoadable)currlink).BackButtonFunctionality);
+						global::GUIMisc.RegisterBackFunction(currlink.BackButtonFunctionality);
 					}));
 				});
 			}

@@ -74,14 +74,14 @@ namespace UnityEngine.UI
                 {
                     // With no children, only the padding counts, so the preferred height never
                     // goes negative from the spacing term.
-                    SetLayoutInputForAxis((float)padding.vertical, (float)padding.vertical, 0, 1);
+                    SetLayoutInputForAxis(padding.vertical, padding.vertical, 0, 1);
                 }
                 else
                 {
                     // Preferred height is the padding plus every row at newHeight, with spacing
                     // between rows only. For example, 3 rows of 150 with spacing 10 and padding 20
                     // gives 20 + 450 + 20 = 490.
-                    SetLayoutInputForAxis((float)padding.vertical, padding.vertical + newHeight * rectChildren.Count + spacing * (rectChildren.Count - 1), 0, 1);
+                    SetLayoutInputForAxis(padding.vertical, padding.vertical + newHeight * rectChildren.Count + spacing * (rectChildren.Count - 1), 0, 1);
                 }
             }
         }
@@ -118,7 +118,7 @@ namespace UnityEngine.UI
                 for (int i = 0; i < rectChildren.Count; i++)
                 {
                     RectTransform child = rectChildren[i];
-                    SetChildAlongAxis(child, axis, (float)(axis == 0 ? padding.left : padding.top), innerSize);
+                    SetChildAlongAxis(child, axis, (axis == 0 ? padding.left : padding.top), innerSize);
                 }
             }
             else

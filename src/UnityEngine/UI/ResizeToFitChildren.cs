@@ -71,7 +71,7 @@ namespace UnityEngine.UI
         {
             m_Tracker.Add(this, rectTransform, DrivenTransformProperties.SizeDeltaY);
             // Axis 1 is vertical. Only the height is driven, and the width is left to others.
-            rectTransform.SetSizeWithCurrentAnchors((RectTransform.Axis)1, HandleSelfFitting(m_Rect, sizeDelta, 0));
+            rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, HandleSelfFitting(m_Rect, sizeDelta, 0));
         }
 
         /// <summary>
