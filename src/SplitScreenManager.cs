@@ -92,7 +92,7 @@ public class SplitScreenManager : MonoBehaviour
             selectQuizPromptText.rectTransform.sizeDelta = new Vector2(selectQuizPromptText.rectTransform.anchoredPosition.x * (toFromThird ? 1 : 2), selectQuizPromptText.rectTransform.sizeDelta.y);
         }
 
-        Singleton<DataLoader>.instance.UpdateQuizPadding(ScreenAspectManager.IsSplitScreenMode() ? 106 : 135);
+        Singleton<DataLoader>.instance.UpdateQuizPadding(ScreenAspectManager.IsSplitScreenMode() ? AssetsScroll.altElemHeight : AssetsScroll.elemHeight);
     }
 
     public void OnToggleSplit(bool isSplit)
