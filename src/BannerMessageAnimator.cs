@@ -37,10 +37,10 @@ public class BannerMessageAnimator : MonoBehaviourSingleton<BannerMessageAnimato
 
         anim.clip.ClearCurves();
         anim.clip.SetCurve("", typeof(RectTransform), "m_AnchoredPosition.x", new AnimationCurve(
-            new Keyframe(0, 0, 6, 100.0f),
-            new Keyframe(animationTime, -(transform as RectTransform).rect.width, 6, Mathf.Infinity),
-            new Keyframe(animationTime + waitTime, -(transform as RectTransform).rect.width, Mathf.Infinity, 100f),
-            new Keyframe(animationTime * 2f + waitTime, 0, 6, 100.0f)
+            new Keyframe(0, 0, UIAnimationLink.inTangent, UIAnimationLink.outTangent),
+            new Keyframe(animationTime, -(transform as RectTransform).rect.width, UIAnimationLink.inTangent, Mathf.Infinity),
+            new Keyframe(animationTime + waitTime, -(transform as RectTransform).rect.width, Mathf.Infinity, UIAnimationLink.outTangent),
+            new Keyframe(animationTime * 2f + waitTime, 0, UIAnimationLink.inTangent, UIAnimationLink.outTangent)
         ));
         anim.Play();
 
