@@ -69,7 +69,7 @@ public abstract class UIAnimationLink : UIBehaviour
 	{
 		Keyframe[] keyframes = new Keyframe[2];
 		keyframes[0] = new Keyframe(twoPhaseAnimation ? isAnimatingIn ? 0.5f : 0f : 0f, isAnimatingIn ? currOut : currIn);
-		keyframes[1] = new Keyframe(((twoPhaseAnimation ? (isAnimatingIn ? 1 : 0.5f) : 1f) * 1f), isAnimatingIn ? currIn : currOut);
+		keyframes[1] = new Keyframe(((twoPhaseAnimation ? (isAnimatingIn ? 1 : 0.5f) : 1f) * UIAnimator.duration), isAnimatingIn ? currIn : currOut);
 
 		return new AnimationCurve(keyframes);
 	}
