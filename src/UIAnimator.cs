@@ -159,9 +159,9 @@ public class UIAnimator : MonoBehaviourSingleton<UIAnimator>
 	/// </summary>
 	public void AnimateTransition(string key, bool animateIn)
 	{
-		UIAnimation obj				= null;
+		UIAnimation uiAnimation		= null;
 		
-		bool found					= animations.TryGetValue(key, out obj);
+		bool found					= animations.TryGetValue(key, out uiAnimation);
 		
 		if(!found)
 		{
@@ -171,40 +171,40 @@ public class UIAnimator : MonoBehaviourSingleton<UIAnimator>
 		
 		if(animateIn)
 		{
-			AnimateTransitionInner(null, obj);
+			AnimateTransitionInner(null, uiAnimation);
 		}
 		else
 		{
-			AnimateTransitionInner(obj, null);
+			AnimateTransitionInner(uiAnimation, null);
 		}
 	}
 	
-	public void AnimateTransition(UIAnimation obj, bool animateIn)
+	public void AnimateTransition(UIAnimation uiAnimation, bool animateIn)
 	{
-		if(obj == null)
+		if(uiAnimation == null)
 		{
 			Debug.LogError("No UIAnimation objects found");	
 			return;
 		}
 
-		obj.SetActive(true);
+		uiAnimation.SetActive(true);
 		
 		if(animateIn)
 		{
-			AnimateTransitionInner(null, obj);
+			AnimateTransitionInner(null, uiAnimation);
 		}
 		else
 		{
-			AnimateTransitionInner(obj, null);
+			AnimateTransitionInner(uiAnimation, null);
 		}
 	}
 	
 	UIAnimation SetupAnimation(string key)
 	{
-		UIAnimation obj			= null;
-		bool found				= animations.TryGetValue(key, out obj);
+		UIAnimation uiAnimation	= null;
+		bool found				= animations.TryGetValue(key, out uiAnimation);
 		
-		return found ? obj : null;
+		return found ? uiAnimation : null;
 	}
 	
 	public void AnimateTransition(string outKey, string inKey)
