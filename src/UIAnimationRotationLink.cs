@@ -35,11 +35,11 @@ public class UIAnimationRotationLink : UIAnimationLink
 			{
 				cachedValues.Add(new List<float>());
 				// Samples go from outValue at index 0 to inValue at the last index.
-				Quaternion temp				= Quaternion.Lerp(outRot, inRot, i/totalFrames);
+				Quaternion sampleRot			= Quaternion.Lerp(outRot, inRot, i/totalFrames);
 				
 				for(int j = 0; j < 4; ++j)
 				{
-					cachedValues[cachedValues.Count-1].Add(temp[j]);
+					cachedValues[cachedValues.Count-1].Add(sampleRot[j]);
 				}
 			}
 		}
