@@ -64,11 +64,11 @@ namespace UnityEngine.UI
 			for (int i = 0; i < element.links.Count; i++)
 			{
 				var currlink = element.links[i];
-				var currObj = global::SingletonParam<global::ChecklistScrollParameters>.instance.GetLinkObject(transform).GetComponent<Text>();
+				var linkText = global::SingletonParam<global::ChecklistScrollParameters>.instance.GetLinkObject(transform).GetComponent<Text>();
 				// Every link except the last gets a trailing comma, giving " 3, 4, 5" for three
 				// links.
-				currObj.text = " " + currlink.numberID + (i == element.links.Count - 1 ? string.Empty : ",");
-				currObj.GetComponent<Button>().onClick.AddListener(() =>
+				linkText.text = " " + currlink.numberID + (i == element.links.Count - 1 ? string.Empty : ",");
+				linkText.GetComponent<Button>().onClick.AddListener(() =>
 				{
 					StartCoroutine(currlink.Execute(() =>
 					{
