@@ -178,22 +178,22 @@ namespace UnityEngine.UI
         public override void SetLayoutVertical()
         {
             float height = rectTransform.rect.height;
-            float width = height - padding.vertical;
-			float pos = rows-1;
+            float rowHeight = height - padding.vertical;
+			float rowsBelow = rows-1;
             for (int i = 0; i < rectChildren.Count; i++)
             {
                 RectTransform child = rectChildren[i];
                 
 
-                float childSize = GetStartOffset(1, width) - pos*(width + spacing.y);
+                float childPos = GetStartOffset(1, rowHeight) - rowsBelow*(rowHeight + spacing.y);
 
-                SetChildAlongAxis(child, 1, childSize, width);
+                SetChildAlongAxis(child, 1, childPos, rowHeight);
 
                 // Uses the same row break as the horizontal pass, so columns and rows stay
                 // matched.
                 if ((rectChildren.Count - (i + 1))%allowedElements == 0)
                 {
-                    pos--;
+                    rowsBelow--;
                 }
             }
         }
