@@ -102,13 +102,13 @@ namespace UnityEngine.UI
             var generator = new TextGenerator(1);
             // The underscore is padded with one newline per extra line, so the shared alignment
             // places it like the first text line.
-            string newline = "_";
+            string underscore = "_";
             for (var i = 1; i < cachedTextGenerator.lines.Count; ++i)
             {
-                newline += "\n";
+                underscore += "\n";
             }
             
-            generator.Populate(newline, GetGenerationSettings(rectTransform.rect.size));
+            generator.Populate(underscore, GetGenerationSettings(rectTransform.rect.size));
             var rect = rectTransform.rect;
             var pivot = GetTextAnchorPivot(alignment);
             // Repeats Text's pixel-snapping offset so the underline lines up with the glyphs.
