@@ -6,7 +6,7 @@ using static UnityEngine.EngineHost;
 
 public class GestureTests
 {
-    // J21: the scene's FingerGestures drives the toolbox components on the object under the finger,
+    // The scene's FingerGestures drives the toolbox components on the object under the finger,
     // fed as the mouse or as a touch: quick taps are counted (the component takes only its count), a
     // press held still is a long press and no tap, and a drag that starts on the object runs its trail.
     [Theory, InlineData(false), InlineData(true)]

@@ -30,7 +30,7 @@ public class StartTests
         Assert.Equal(1, PlayerPrefs.GetInt(OnboardingScreen.seenKey));
     }
 
-    // J1, J18: a non-retina tablet loads the "_no_tangents" scenes; a phone gets the phone scale.
+    // A non-retina tablet loads the "_no_tangents" scenes; a phone gets the phone scale.
     [Fact]
     public void NonRetinaTabletLoadsItsScenesAndAPhoneGetsItsScale()
     {

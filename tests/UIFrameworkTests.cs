@@ -25,7 +25,7 @@ public class UIFrameworkTests
 
     static string Places(Component group) { return string.Join(" | ", group.transform.Cast<Transform>().Select(Place)); }
 
-    // J17: the outgoing panel slides out in the first half of the clip and the box rises in the
+    // The outgoing panel slides out in the first half of the clip and the box rises in the
     // second, with input blocked; then the end events, hiding and completion.
     [Fact]
     public void PanelTransitionPlaysBothHalvesThenCleansUp()
@@ -69,7 +69,7 @@ public class UIFrameworkTests
         Assert.True(box.gameObject.activeSelf);
     }
 
-    // J17: alone, a two-phase panel takes the whole clip and keepActive keeps it shown; a parked
+    // Alone, a two-phase panel takes the whole clip and keepActive keeps it shown; a parked
     // content box has nothing to animate, so it completes at once without blocking input.
     [Fact]
     public void OneSidedTransitionTakesTheWholeClipAndNothingToAnimateEndsAtOnce()
@@ -102,7 +102,7 @@ public class UIFrameworkTests
         Assert.False(box.gameObject.activeSelf);
     }
 
-    // J17: a reversed link swaps its values, the fullscreen link grows to the canvas and back, the
+    // A reversed link swaps its values, the fullscreen link grows to the canvas and back, the
     // rotation link samples its turn, and the ignored branch is left out.
     [Fact]
     public void LinksWriteTheirCurvesAndTheIgnoredBranchIsLeftOut()
@@ -142,7 +142,7 @@ public class UIFrameworkTests
         Assert.Equal(new Vector2(200, 100), image.rect.size);
     }
 
-    // J17: value animations report 0 to 1 (or back), end on the exact value and block input
+    // Value animations report 0 to 1 (or back), end on the exact value and block input
     // meanwhile; the banner slides out by its width with the message and back.
     [Fact]
     public void CoroutineAnimationsReportProgressAndTheBannerShowsAMessage()
@@ -174,7 +174,7 @@ public class UIFrameworkTests
         Assert.Equal(0, rect.anchoredPosition.x);
     }
 
-    // J19: in a group a click turns one toggle on and the others off, the last one on stays on unless
+    // In a group a click turns one toggle on and the others off, the last one on stays on unless
     // switch-off is allowed; each shows its state by colour, sprite and underline quad.
     [Fact]
     public void ToggleGroupKeepsOneOnAndTogglesShowTheirState()
@@ -243,7 +243,7 @@ public class UIFrameworkTests
         Assert.True(t[0].isOn && t[2].isOn);
     }
 
-    // J19: the override fades its mark (a bold text follows it), the sound toggle only turns on and
+    // The override fades its mark (a bold text follows it), the sound toggle only turns on and
     // calls back even unchanged, the text toggle shows localized text, the alternate one tints a
     // disabled toggle that is on in its own colour.
     [Fact]
@@ -289,7 +289,7 @@ public class UIFrameworkTests
         Assert.Equal(alt.colors.disabledColor, GetCrossFadeColor(alt.targetGraphic));
     }
 
-    // J19: buttons tint their label or extra graphics with their own; localized texts show their
+    // Buttons tint their label or extra graphics with their own; localized texts show their
     // keys' strings.
     [Fact]
     public void ButtonsTintTheirExtraGraphicsAndTextsAreLocalized()
@@ -321,7 +321,7 @@ public class UIFrameworkTests
         Assert.Equal("Yes", localized.text);
     }
 
-    // J19: a swipe toggle flips on a fast, long swipe that starts on it, toward its other state.
+    // A swipe toggle flips on a fast, long swipe that starts on it, toward its other state.
     [Fact]
     public void SwipeToggleFlipsOnALongSwipeTowardItsOtherState()
     {
@@ -349,7 +349,7 @@ public class UIFrameworkTests
         Assert.False(toggle.isOn);
     }
 
-    // J20: groups place children in the layout pass: wrapped rows stacking upward, a thumbnail as
+    // Groups place children in the layout pass: wrapped rows stacking upward, a thumbnail as
     // wide as the height gives, reversed order, and rows whose height follows the width.
     [Fact]
     public void LayoutGroupsPlaceTheirChildren()
@@ -393,7 +393,7 @@ public class UIFrameworkTests
         Assert.Equal("250,0 110x50 | 130,0 110x50 | 10,0 110x50", Places(groups[2]));
     }
 
-    // J20: fitters size a rect to its children (to a depth), to another object, scroll contents to
+    // Fitters size a rect to its children (to a depth), to another object, scroll contents to
     // their layout, a scroll view to its content (to a maximum); the scrollbar shows while scrolling.
     [Fact]
     public void FittersSizeTheirObjectsAndTheScrollbarFadesAfterScrolling()
@@ -451,7 +451,7 @@ public class UIFrameworkTests
         Assert.Equal(0, GetCrossFadeColor(handle).a);
     }
 
-    // J18: the canvas scale follows the screen and device; on phones the bars take the canvas
+    // The canvas scale follows the screen and device; on phones the bars take the canvas
     // height; the initializer runs its init (here the height resizer) once and goes.
     [Fact]
     public void CanvasScaleFollowsScreenAndDeviceAndBarsFillThePhoneCanvas()
@@ -487,7 +487,7 @@ public class UIFrameworkTests
         }
     }
 
-    // J18: a size change reaches the handlers with the old width: quiz padding follows the height,
+    // A size change reaches the handlers with the old width: quiz padding follows the height,
     // the hidden list resets its texts when shown, only the full-screen gate passes. Phones: height only.
     [Fact]
     public void ScreenSizeChangeReachesTheHandlersWithTheOldWidth()
@@ -531,7 +531,7 @@ public class UIFrameworkTests
         Assert.Equal(2, passed);
     }
 
-    // J14: the back key runs the newest back function (at start the onboarding's) without removing
+    // The back key runs the newest back function (at start the onboarding's) without removing
     // it; a dialog that cannot be cancelled takes it and stays; with none it asks to quit, and only
     // the localized yes quits.
     [Fact]
@@ -580,7 +580,7 @@ public class UIFrameworkTests
         Assert.True(GUIMisc.CheckTouch());
     }
 
-    // J21: samples pick the object and world point under a finger and show their texts.
+    // Samples pick the object and world point under a finger and show their texts.
     [Fact]
     public void SamplesPickWhatIsUnderTheFinger()
     {
