@@ -165,7 +165,7 @@ public class UIFrameworkTests
         Assert.Equal(new[] { "middle at 0 False" }, steps);
         Assert.True(values[0] > 0.9f && values.Last() == 1);
 
-        Coroutine banner = BannerMessageAnimator.instance.AnimateWithMessage("Saved");
+        BannerMessageAnimator.instance.AnimateWithMessage("Saved");
         RectTransform rect = R(BannerMessageAnimator.instance);
         Assert.Equal("Saved", rect.GetComponentInChildren<Text>().text);
         Step(20);

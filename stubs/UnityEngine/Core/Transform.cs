@@ -234,8 +234,7 @@ namespace UnityEngine
                 Vector2 size = sizeDelta;
                 if (rootCanvas == null)
                 {
-                    Vector2 ps = parentRect.size;
-                    size += Vector2.Scale(ps, m_AnchorMax - m_AnchorMin);
+                    size += Vector2.Scale(parentRect.size, m_AnchorMax - m_AnchorMin);
                 }
                 return new Rect(-m_Pivot.x * size.x, -m_Pivot.y * size.y, size.x, size.y);
             }
