@@ -59,8 +59,8 @@ namespace UnityEngine
         internal static Texture2D FromFile(string path)
         {
             byte[] b = File.ReadAllBytes(path);
-            int W(int o) { return b[o] << 24 | b[o + 1] << 16 | b[o + 2] << 8 | b[o + 3]; }
-            return b.Length >= 24 ? new Texture2D(W(16), W(20)) : new Texture2D(0, 0);
+            int ReadBigEndian(int offset) { return b[offset] << 24 | b[offset + 1] << 16 | b[offset + 2] << 8 | b[offset + 3]; }
+            return b.Length >= 24 ? new Texture2D(ReadBigEndian(16), ReadBigEndian(20)) : new Texture2D(0, 0);
         }
     }
 

@@ -276,9 +276,9 @@ namespace UnityEngine
             int axis = edge == Edge.Top || edge == Edge.Bottom ? 1 : 0;
             Vector2 old = rect.size;
             bool fromEnd = edge == Edge.Top || edge == Edge.Right;
-            float a = fromEnd ? 1 : 0;
-            m_AnchorMin[axis] = a;
-            m_AnchorMax[axis] = a;
+            float anchor = fromEnd ? 1 : 0;
+            m_AnchorMin[axis] = anchor;
+            m_AnchorMax[axis] = anchor;
             m_SizeDelta[axis] = size;
             m_AnchoredPosition[axis] = fromEnd ? -inset - size * (1 - m_Pivot[axis]) : inset + size * m_Pivot[axis];
             Changed(old);
