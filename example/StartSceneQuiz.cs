@@ -71,21 +71,21 @@ public static partial class StartScene
     /// The parts every quiz page has: the fading question (number, prompt, feedback, show-correct
     /// toggle) and the submit button with its label and the UIAnimation an answer shows it with.
     /// </summary>
-    static T QuizSubManager<T>(T m, GameObject page, QuizManager manager) where T : SubQuizManager
+    static T QuizSubManager<T>(T subManager, GameObject page, QuizManager manager) where T : SubQuizManager
     {
         Transform content = Place(Make("Question", page.transform, typeof(RectTransform)).transform, 0, 0.2f, 1, 1);
-        m.fadeGroup = content.gameObject.AddComponent<CanvasGroup>();
-        m.altQuestionNum = Place(MakeText("QuestionNum", content), 0, 0.9f, 0.3f, 1);
-        EngineHost.Set(m, "prompt", Place(MakeText("Prompt", content), 0.3f, 0.75f, 1, 1));
-        EngineHost.Set(m, "feedbackText", Place(MakeText("Feedback", content), 0, 0, 0.6f, 0.25f));
+        subManager.fadeGroup = content.gameObject.AddComponent<CanvasGroup>();
+        subManager.altQuestionNum = Place(MakeText("QuestionNum", content), 0, 0.9f, 0.3f, 1);
+        EngineHost.Set(subManager, "prompt", Place(MakeText("Prompt", content), 0.3f, 0.75f, 1, 1));
+        EngineHost.Set(subManager, "feedbackText", Place(MakeText("Feedback", content), 0, 0, 0.6f, 0.25f));
         ToggleOverride showCorrect = QuizToggle("ShowCorrect", content, 0.6f, 0, 1, 0.25f);
         ((Text)showCorrect.targetGraphic).text = Localizer.Get("show_correct");
         showCorrect.onValueChanged.AddListener(manager.ShowCorrect);
-        EngineHost.Set(m, "showAnswerButton", showCorrect);
-        m.submitButton = QuizButton("Submit", page.transform, "submit", 0.7f, 0, 1, 0.2f);
-        QuizAnimation(m.submitButton.gameObject, string.Empty, true);
-        EngineHost.Set(m, "submitButtonText", m.submitButton.GetComponentInChildren<LocalizedText>());
-        return m;
+        EngineHost.Set(subManager, "showAnswerButton", showCorrect);
+        subManager.submitButton = QuizButton("Submit", page.transform, "submit", 0.7f, 0, 1, 0.2f);
+        QuizAnimation(subManager.submitButton.gameObject, string.Empty, true);
+        EngineHost.Set(subManager, "submitButtonText", subManager.submitButton.GetComponentInChildren<LocalizedText>());
+        return subManager;
     }
 
     static GameObject QuizPanel(string name, Transform parent, string key, float x0, float y0, float x1, float y1)

@@ -499,14 +499,14 @@ public class UIFrameworkTests
         UnityEvent pass = new UnityEvent();
         pass.AddListener(() => passed++);
         // The app's screen manager has already reported the start's size, as a change from -1.
-        ScreenAspectManager m = ScreenAspectManager.instance;
-        m.screenSizeChanged.AddListener(widths.Add);
+        ScreenAspectManager aspect = ScreenAspectManager.instance;
+        aspect.screenSizeChanged.AddListener(widths.Add);
         Build(() =>
         {
             GameObject g = Make("Gates", gui, typeof(RectTransform));
             BasicSplitScreenEventGate open = Add<BasicSplitScreenEventGate>(g, ("gateClosedInSplitScreen", true), ("callback", pass));
             BasicSplitScreenEventGate shut = Add<BasicSplitScreenEventGate>(Area("Gate", g.transform).gameObject, ("callback", pass));
-            m.screenSizeChanged.AddListener(w => { open.OnEventTriggered(); shut.OnEventTriggered(); });
+            aspect.screenSizeChanged.AddListener(w => { open.OnEventTriggered(); shut.OnEventTriggered(); });
             return open;
         });
         Step();
