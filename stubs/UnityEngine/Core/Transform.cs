@@ -234,8 +234,7 @@ namespace UnityEngine
                 Vector2 size = sizeDelta;
                 if (rootCanvas == null)
                 {
-                    Vector2 ps = parentRect.size;
-                    size += Vector2.Scale(ps, m_AnchorMax - m_AnchorMin);
+                    size += Vector2.Scale(parentRect.size, m_AnchorMax - m_AnchorMin);
                 }
                 return new Rect(-m_Pivot.x * size.x, -m_Pivot.y * size.y, size.x, size.y);
             }
@@ -277,9 +276,9 @@ namespace UnityEngine
             int axis = edge == Edge.Top || edge == Edge.Bottom ? 1 : 0;
             Vector2 old = rect.size;
             bool fromEnd = edge == Edge.Top || edge == Edge.Right;
-            float a = fromEnd ? 1 : 0;
-            m_AnchorMin[axis] = a;
-            m_AnchorMax[axis] = a;
+            float anchor = fromEnd ? 1 : 0;
+            m_AnchorMin[axis] = anchor;
+            m_AnchorMax[axis] = anchor;
             m_SizeDelta[axis] = size;
             m_AnchoredPosition[axis] = fromEnd ? -inset - size * (1 - m_Pivot[axis]) : inset + size * m_Pivot[axis];
             Changed(old);
