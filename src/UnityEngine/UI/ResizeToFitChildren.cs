@@ -70,7 +70,7 @@ namespace UnityEngine.UI
         private void HandleSelfFittingAlongAxis()
         {
             m_Tracker.Add(this, rectTransform, DrivenTransformProperties.SizeDeltaY);
-            // Axis 1 is vertical. Only the height is driven, and the width is left to others.
+            // Only the height is driven, and the width is left to others.
             rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, HandleSelfFitting(m_Rect, sizeDelta, 0));
         }
 
